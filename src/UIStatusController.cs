@@ -533,7 +533,7 @@ public class UIStatusController : MonoBehaviour
             AdsControl.instace.HideBanner();
         }
 
-		MoreAppsHandler.Instance.ShowMoreApp ();
+		MoreApp.instance.showMoreAppPanel ();
 	}
 
 	public void HideMoreAppPanel()
@@ -542,6 +542,6 @@ public class UIStatusController : MonoBehaviour
         {
             AdsControl.instace.HideBanner();
         }
-        MoreAppsHandler.Instance.HideMoreApp();
+        MoreApp.instance.closeMoreAppPanel();
 	}
 }
