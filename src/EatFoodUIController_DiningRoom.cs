@@ -222,6 +222,8 @@ public class EatFoodUIController_DiningRoom : MonoBehaviour {
 			}
 			NGUITools.MarkParentAsChanged(RemoveFoodItem.gameObject);
 			NGUITools.Destroy(RemoveFoodItem.gameObject);
+			// A food dropped into DestroyEatedFood's container is not under its row, so it goes too.
+			Destroy(EatedFood);
 			
 			GameObject.Find("Scroll View").transform.GetComponent<UIScrollView>().MoveRelative(
 				GameObject.Find("Scroll View").transform.localPosition * (-1)
