@@ -89,6 +89,10 @@ namespace Velnotia.CrossPromo
         public static CrossPromoController Instance;
         private CrossPromoDescriptor _currentDesc;
         public string DescriptorUrl;
+        /// <summary>
+        /// Base address of the promo icons; downloadImage appends the icon's name to it.
+        /// </summary>
+        public string ImageBaseUrl = "http://203.0.113.10/image/";
         public GameObject PromoWindow;
         public GameObject PromoButton;
         public Button PlayBtn;
@@ -372,12 +376,12 @@ namespace Velnotia.CrossPromo
         }
 
         /// <summary>
-        /// url is the icon's name. It is appended to the server path for the download and reused as
+        /// url is the icon's name. It is appended to ImageBaseUrl for the download and reused as
         /// the local file name, so GetImagePath rejects names that leave the data folder.
         /// </summary>
         IEnumerator downloadImage(string url)
         {
-            WWW www = new WWW("http://203.0.113.10/image/"+url);
+            WWW www = new WWW(ImageBaseUrl+url);
 
             yield return www;
 
