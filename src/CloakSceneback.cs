@@ -3,9 +3,10 @@ using UnityEngine;
 public class CloakSceneBack : MonoBehaviour {
     
     /// <summary>
-    /// Empty, so this does nothing when called.
+    /// Goes back to the scene the cloak room was entered from.
     /// </summary>
     public void BackToMainGame()
     {
+        SceneChangerBehaviourScript.Back();
     }
 }

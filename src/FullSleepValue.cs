@@ -63,7 +63,7 @@ public class FullSleepValue:MonoBehaviour
 	void CoinFullSleep()
 	{
 		// A refill costs 50 coins. With fewer than that, nothing happens.
-		if (DALPetExp.GetTotalCoin () < 50)
+		if (DALPetExp.GetCoinCount () < 50)
 		{
 			return;
 		}

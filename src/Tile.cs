@@ -22,7 +22,7 @@ public class Tile : MonoBehaviour {
 		value = _value;
 		// Log base 2 of the value, e.g. 8 gives 3. Truncation means a value that is not a power of
 		// two rounds down.
-		power = (int)(Mathf.Log10(_value) / Mathf.Log10(2));
+		power = (int)(System.Math.Log10(_value) / System.Math.Log10(2));
         //change the texture according to its number
 		this.gameObject.GetComponent<Renderer>().material = (Material)Resources.Load("Materials/" + _value, typeof(Material));
     }

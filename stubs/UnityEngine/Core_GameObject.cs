@@ -82,6 +82,7 @@ namespace UnityEngine {
 			if (name.Contains('/')) {
 				var parts = name.TrimStart('/').Split('/', 2);
 				var roots = Scene().Where(g => g.name == parts[0] && (!name.StartsWith("/") || g.transform.parentRaw == null));
+				if (parts.Length == 1) return roots.FirstOrDefault();
 				return roots.Select(g => g.transform.Find(parts[1])?.gameObject).FirstOrDefault(g => g != null && g.activeInHierarchy);
 			}
 			return Scene().FirstOrDefault(g => g.name == name);
