@@ -22,7 +22,6 @@ public class CoinsEarnerController : MonoBehaviour {
 			return s_m_singleton;
 		}
 	}
-	private static bool s_m_inited = false;
 	public float NextRefreshTime = 0;
 	public float[] LastStatusValues;
 	public int CoinsEarned = 0;
@@ -33,11 +32,6 @@ public class CoinsEarnerController : MonoBehaviour {
 			Destroy(this);
 			return;
 		}
-		if (s_m_inited) {
-			return;
-		}
-		s_m_inited = true;
-		
 		LoadRules();
 		List<DALPetStatus> states = DALPetStatus.AllList ();
 		// The baseline is read once, when the saved array's length does not match the number of

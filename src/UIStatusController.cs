@@ -337,16 +337,14 @@ public class UIStatusController : MonoBehaviour
             P_EatingDegreeBg.fillAmount = EatingDegree;
         }
 
-        // These three bars are fed from differently named degrees: shower from beauty, sleep from
-        // sleep, beauty from shower.
-        P_ShowerDegree.value = BeautyDegree;
-        if (BeautyDegree >= 0.02f)
+        P_ShowerDegree.value = ShowerDegree;
+        if (ShowerDegree >= 0.02f)
         {
-            P_ShowerDegreeBg.fillAmount = BeautyDegree + 0.02f;
+            P_ShowerDegreeBg.fillAmount = ShowerDegree + 0.02f;
         }
         else
         {
-            P_ShowerDegreeBg.fillAmount = BeautyDegree;
+            P_ShowerDegreeBg.fillAmount = ShowerDegree;
         }
 
         P_SleepDegree.value = SleepDegree;
@@ -359,14 +357,14 @@ public class UIStatusController : MonoBehaviour
             P_SleepDegreeBg.fillAmount = SleepDegree;
         }
 
-        p_BeaytyDegree.value = ShowerDegree;
-        if (ShowerDegree >= 0.02f)
+        p_BeaytyDegree.value = BeautyDegree;
+        if (BeautyDegree >= 0.02f)
         {
-            p_BeaytyDegreeBg.fillAmount = ShowerDegree + 0.02f;
+            p_BeaytyDegreeBg.fillAmount = BeautyDegree + 0.02f;
         }
         else
         {
-            p_BeaytyDegreeBg.fillAmount = ShowerDegree;
+            p_BeaytyDegreeBg.fillAmount = BeautyDegree;
         }
 
         ShowExperienceDegree();
@@ -540,7 +538,7 @@ public class UIStatusController : MonoBehaviour
     {
         if (AdsControl.instace)
         {
-            AdsControl.instace.HideBanner();
+            AdsControl.instace.ShowBanner();
         }
         MoreApp.instance.closeMoreAppPanel();
 	}
