@@ -117,7 +117,10 @@ namespace UnityEngine {
 				if (type.IsInstanceOfType(g)) r.Add(g);
 				foreach (var c in g.comps) if (!c.destroyed && type.IsInstanceOfType(c)) r.Add(c);
 			}
-			return r.ToArray();
+			// Like Unity, an array of the asked type, so (T[])FindObjectsOfType(typeof(T)) casts.
+			var a = (Object[])Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), r.Count);
+			r.CopyTo(a);
+			return a;
 		}
 	}
 
