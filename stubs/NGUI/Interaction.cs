@@ -162,7 +162,9 @@ public class UICamera : MonoBehaviour {
 	protected virtual void Awake() { if (currentCamera == null) currentCamera = GetComponent<Camera>(); }
 	protected virtual void OnDestroy() { if (currentCamera != null && currentCamera.gameObject == gameObject) currentCamera = null; }
 
+	// Like NGUI, only a scene with a UICamera has UI to hit: without one nothing is hit and no queued hit is taken.
 	public static bool Raycast(Vector3 inPos) {
+		if (FindObjectOfType<UICamera>() == null) { lastHit = new RaycastHit(); return false; }
 		Camera cam = currentCamera != null ? currentCamera : Camera.main;
 		Ray ray = cam != null ? cam.ScreenPointToRay(inPos) : new Ray(inPos, Vector3.forward);
 		RaycastHit hit;
