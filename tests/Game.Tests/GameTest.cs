@@ -29,6 +29,7 @@ namespace Game.Tests
 	public abstract class GameTest : IDisposable
 	{
 		protected readonly List<string> Exceptions = new List<string>();
+		int savedLevel = -1;
 
 		protected GameTest()
 		{
@@ -43,7 +44,20 @@ namespace Game.Tests
 
 		public virtual void Dispose()
 		{
+			if (savedLevel >= 0) SetLevel(savedLevel);
 			Application.logMessageReceived -= OnLog;
+		}
+
+		/// <summary>Puts the pet at a level through the game's save file ("pe"); Dispose puts the old level back.</summary>
+		protected void SetLevel(int level)
+		{
+			DAL.DALPetExp.Load();
+			if (savedLevel < 0) savedLevel = DAL.DALPetExp.GetCurrentLevel();
+			string file = DB.PlatformHelper.PersistenceDataPath() + "/pe";
+			var jo = DB.DBJsonStorage.LoadConfig(file);
+			jo["currentLevel"] = level;
+			DB.DBJsonStorage.SaveConfig(file, jo);
+			DAL.DALPetExp.ReLoad();
 		}
 
 		protected static void Step(int frames = 1, float seconds = 1f / 30f)
@@ -81,6 +95,13 @@ namespace Game.Tests
 			Step();
 			for (int i = 0; i < 2000 && SceneManager.GetActiveScene().name == "Init_Scene"; i++) Step();
 			return SceneManager.GetActiveScene().name;
+		}
+
+		protected static GameObject Child(GameObject parent, string name)
+		{
+			var go = new GameObject(name);
+			go.transform.parent = parent.transform;
+			return go;
 		}
 
 		protected static T Add<T>(string name) where T : Component

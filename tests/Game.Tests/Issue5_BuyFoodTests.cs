@@ -9,7 +9,6 @@ namespace Game.Tests
 	public class Issue5_BuyFoodTests : GameTest
 	{
 		static readonly string[] Types = { "T_food_fruit", "T_food_meal", "T_food_dessert" };
-		int savedLevel = -1;
 		readonly int savedCoins;
 
 		public Issue5_BuyFoodTests()
@@ -18,30 +17,10 @@ namespace Game.Tests
 			savedCoins = DALPetExp.GetCoinCount();
 		}
 
-		/// <summary>Puts the pet at a level through the game's save file ("pe"); Dispose puts the old level back.</summary>
-		void SetLevel(int level)
-		{
-			DALPetExp.Load();
-			if (savedLevel < 0) savedLevel = DALPetExp.GetCurrentLevel();
-			string file = DB.PlatformHelper.PersistenceDataPath() + "/pe";
-			var jo = DB.DBJsonStorage.LoadConfig(file);
-			jo["currentLevel"] = level;
-			DB.DBJsonStorage.SaveConfig(file, jo);
-			DALPetExp.ReLoad();
-		}
-
 		public override void Dispose()
 		{
-			if (savedLevel >= 0) SetLevel(savedLevel);
 			if (DALPetExp.GetCoinCount() < savedCoins) DALPetExp.AddCoin(savedCoins - DALPetExp.GetCoinCount());
 			base.Dispose();
-		}
-
-		static GameObject Child(GameObject parent, string name)
-		{
-			var go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
 		}
 
 		static void BuildStore()

@@ -22,13 +22,6 @@ namespace Game.Tests
 			base.Dispose();
 		}
 
-		static GameObject Child(GameObject parent, string name)
-		{
-			var go = new GameObject(name);
-			go.transform.parent = parent.transform;
-			return go;
-		}
-
 		static GameObject FoodButton()
 		{
 			var b = new GameObject("Control - Colored Button - FoodPic");

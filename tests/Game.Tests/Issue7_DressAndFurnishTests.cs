@@ -17,7 +17,6 @@ namespace Game.Tests
 		static readonly string[] Types = { "T_top", "T_pants", "T_dress", "T_hair", "T_glasses", "T_lips", "T_furn_sofa", "T_furn_bed", "T_furn_lamp" };
 		static string Iuc => DB.PlatformHelper.PersistenceDataPath() + "/iuc";
 		readonly int savedCoins;
-		int savedLevel = -1;
 
 		public Issue7_DressAndFurnishTests()
 		{
@@ -29,7 +28,6 @@ namespace Game.Tests
 		public override void Dispose()
 		{
 			Fresh();
-			if (savedLevel >= 0) SetLevel(savedLevel);
 			if (DALPetExp.GetCoinCount() < savedCoins) DALPetExp.AddCoin(savedCoins - DALPetExp.GetCoinCount());
 			base.Dispose();
 		}
@@ -44,17 +42,6 @@ namespace Game.Tests
 			UpgradingMessage.FinshedUpgradeItems.Clear();
 			File.Delete(Iuc);
 			ResourceMgr.FreeAllResources();
-		}
-
-		// The pet's level, through the game's save file "pe".
-		void SetLevel(int level)
-		{
-			if (savedLevel < 0) savedLevel = DALPetExp.GetCurrentLevel();
-			string pe = DB.PlatformHelper.PersistenceDataPath() + "/pe";
-			var jo = DB.DBJsonStorage.LoadConfig(pe);
-			jo["currentLevel"] = level;
-			DB.DBJsonStorage.SaveConfig(pe, jo);
-			DALPetExp.ReLoad();
 		}
 
 		// A new run of the game: these DontDestroyOnLoad keepers' once-per-process flags go back to false.
