@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -95,6 +96,13 @@ namespace Game.Tests
 			Step();
 			for (int i = 0; i < 2000 && SceneManager.GetActiveScene().name == "Init_Scene"; i++) Step();
 			return SceneManager.GetActiveScene().name;
+		}
+
+		/// <summary>A new run of the game: these kept-alive classes' once-per-process flags go back to false.</summary>
+		protected static void NewRun(params Type[] keepers)
+		{
+			foreach (var t in keepers)
+				t.GetField(t == typeof(InitController) ? "s_inited" : "s_m_inited", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
 		}
 
 		protected static GameObject Child(GameObject parent, string name)

@@ -44,13 +44,6 @@ namespace Game.Tests
 			ResourceMgr.FreeAllResources();
 		}
 
-		// A new run of the game: these DontDestroyOnLoad keepers' once-per-process flags go back to false.
-		static void NewRun(params Type[] keepers)
-		{
-			foreach (var t in keepers)
-				t.GetField(t == typeof(InitController) ? "s_inited" : "s_m_inited", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
-		}
-
 		static GameObject Go(string path, Transform parent = null)
 		{
 			GameObject g = null;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using DAL;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -20,18 +19,10 @@ namespace Game.Tests
 			Assert.Empty(Exceptions);
 		}
 
-		/// <summary>The test run is one process: clears InitController's once-per-process flag, as a new start would find it.</summary>
-		static void NewProcess()
-		{
-			var f = BindingFlags.NonPublic | BindingFlags.Static;
-			typeof(InitController).GetField("s_inited", f).SetValue(null, false);
-			typeof(InitController).GetField("s_singleton", f).SetValue(null, null);
-		}
-
 		[Fact]
 		public void StartCallsGameStartOnceAndResumesTheSavedScene()
 		{
-			NewProcess();
+			NewRun(typeof(InitController));
 			string saved = DALPetInfo.GetCurrentSence();
 			DateTime before = DateTime.Now;
 			try
@@ -85,7 +76,7 @@ namespace Game.Tests
 		[Fact]
 		public void BackKeyQuitsOnlyInARoomAndSavesTheQuitTime()
 		{
-			NewProcess();
+			NewRun(typeof(InitController));
 			Boot();
 			SceneManager.LoadScene("LevelUp_Scene");
 			Step();
