@@ -92,6 +92,7 @@ namespace UnityEngine {
 		}
 
 		public static void Step(float seconds = 1 / 30f) {
+			ApplyDestroys();
 			Time.frameCount++;
 			Time.unscaledDeltaTime = seconds; Time.deltaTime = seconds * Time.timeScale;
 			Time.t += Time.deltaTime; Time.ut += seconds; Time.rt += seconds;
@@ -111,11 +112,7 @@ namespace UnityEngine {
 			inEndOfFrame = true;
 			try { Resume(c => c.wait is WaitForEndOfFrame && Time.frameCount >= c.frame); } finally { inEndOfFrame = false; }
 			Input.EndStep();
-			for (int n = 0; n < 100; n++) {
-				var due = destroys.Where(d => Time.t >= d.due).ToList();
-				if (due.Count == 0) break;
-				foreach (var d in due) { destroys.Remove(d); DestroyNow(d.obj); }
-			}
+			ApplyDestroys();
 			var loaded = new List<AsyncOperation>();
 			foreach (var (op, scene) in asyncLoads.ToList()) {
 				op.progress = Math.Min(0.9f, ++op.steps * 0.1f);
@@ -124,6 +121,14 @@ namespace UnityEngine {
 			if (pendingScene != null) { var s = pendingScene; pendingScene = null; LoadNow(s); }
 			foreach (var op in loaded) op.Done();
 			coroutines.RemoveAll(c => c.done);
+		}
+
+		static void ApplyDestroys() {
+			for (int n = 0; n < 100; n++) {
+				var due = destroys.Where(d => Time.t >= d.due).ToList();
+				if (due.Count == 0) break;
+				foreach (var d in due) { destroys.Remove(d); DestroyNow(d.obj); }
+			}
 		}
 
 		internal static void LoadScene(string name) { pendingScene = name; }

@@ -79,13 +79,14 @@ namespace Game.Tests
 			Set(sleep: 90, hunger: 50, happy: 80);
 			DALPetInfo.SetSleeping(true);
 			var sc = StartStatusController(DateTime.Now.AddMinutes(-60));
-			Step(15);
+			Step(13);
+			EngineLoop.RegisterScene("BedRoom_Scene", () => Add<StatusController>("StatusController"));
+			SceneManager.LoadScene("BedRoom_Scene");
+			Step(2);   // loads on frame 14; the room's copy, destroyed in its Awake, gets no update on frame 15
 			Assert.Equal(26f, S("S_hunger").GetValue(), 1);   // 50 - 0.4/min * 60
 			Assert.Equal(62f, S("S_happy").GetValue(), 1);    // 80 - 0.3/min * 60
 			Assert.True(S("S_sleep").IsFullValue() && !DALPetInfo.IsSleeping());
 			Assert.Equal(St.WANTEAT, sc._CurrentStatus);
-			SceneManager.LoadScene("BedRoom_Scene");
-			Step();
 			Assert.True(sc != null && StatusController.GetSingleton() == sc);
 			Assert.Empty(Exceptions);
 		}

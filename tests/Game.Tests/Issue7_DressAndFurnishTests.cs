@@ -202,6 +202,7 @@ namespace Game.Tests
 			SetLevel(0);
 			DALPetExp.AddCoin(100);
 			RegisterBody();
+			EngineLoop.RegisterPrefab("top/f05_01", () => { var g = new GameObject("f05_01"); Child(g, "f05"); Child(g, "PelvisRoot"); return g; });   // the worn top_01's body
 			var ui = Cloak(out var pet);
 			Assert.Equal("top_01", ui.Top.LoadedItemId);
 			Right(ui, 3);
