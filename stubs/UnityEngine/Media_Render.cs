@@ -2,9 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Text;
 
 namespace UnityEngine {
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -235,52 +233,33 @@ namespace UnityEngine {
 				}
 		}
 
-		// Takes the size from a PNG's header; pixels are not decoded (they become white).
+		// Decodes a PNG (StbImageSharp); PNG rows run top to bottom, the texture's row 0 is the bottom one.
 		public bool LoadImage(byte[] data) {
 			if (data == null || data.Length < 24 || data[0] != 0x89 || data[1] != 'P' || data[2] != 'N' || data[3] != 'G') return false;
-			w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-			h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-			format = data.Length > 25 && data[25] == 2 ? TextureFormat.RGB24 : TextureFormat.RGBA32;
-			px = Enumerable.Repeat(Color.white, w * h).ToArray();
+			var img = StbImageSharp.ImageResult.FromMemory(data, StbImageSharp.ColorComponents.RedGreenBlueAlpha);
+			w = img.Width;
+			h = img.Height;
+			format = img.SourceComp == StbImageSharp.ColorComponents.RedGreenBlue ? TextureFormat.RGB24 : TextureFormat.RGBA32;
+			px = new Color[w * h];
+			byte[] d = img.Data;
+			for (int i = 0; i < w * h; i++) px[(h - 1 - i / w) * w + i % w] = new Color(d[4 * i] / 255f, d[4 * i + 1] / 255f, d[4 * i + 2] / 255f, d[4 * i + 3] / 255f);
 			return true;
 		}
 
-		// A real PNG (8-bit RGB for RGB24, else RGBA) of the pixels.
+		// A PNG (StbImageWriteSharp; 8-bit RGB for RGB24, else RGBA) of the pixels, top row first.
 		public byte[] EncodeToPNG() {
 			bool rgb = format == TextureFormat.RGB24;
 			int bpp = rgb ? 3 : 4;
-			var idat = new MemoryStream();
-			using (var z = new ZLibStream(idat, CompressionLevel.Fastest, true)) {
-				var row = new byte[1 + w * bpp];
-				for (int y = h - 1; y >= 0; y--) {
-					for (int x = 0; x < w; x++) {
-						Color c = Px[y * w + x];
-						float[] ch = { c.r, c.g, c.b, c.a };
-						for (int k = 0; k < bpp; k++) row[1 + x * bpp + k] = (byte)Math.Round(Mathf.Clamp01(ch[k]) * 255f);
-					}
-					z.Write(row, 0, row.Length);
-				}
+			var data = new byte[w * h * bpp];
+			for (int i = 0; i < w * h; i++) {
+				Color c = Px[(h - 1 - i / w) * w + i % w];
+				float[] ch = { c.r, c.g, c.b, c.a };
+				for (int k = 0; k < bpp; k++) data[i * bpp + k] = (byte)Math.Round(Mathf.Clamp01(ch[k]) * 255f);
 			}
 			var png = new MemoryStream();
-			png.Write(new byte[] { 0x89, 0x50, 0x4E, 0x47, 13, 10, 26, 10 }, 0, 8);
-			Chunk(png, "IHDR", new byte[] { (byte)(w >> 24), (byte)(w >> 16), (byte)(w >> 8), (byte)w, (byte)(h >> 24), (byte)(h >> 16), (byte)(h >> 8), (byte)h, 8, (byte)(rgb ? 2 : 6), 0, 0, 0 });
-			Chunk(png, "IDAT", idat.ToArray());
-			Chunk(png, "IEND", new byte[0]);
+			new StbImageWriteSharp.ImageWriter().WritePng(data, w, h, rgb ? StbImageWriteSharp.ColorComponents.RedGreenBlue : StbImageWriteSharp.ColorComponents.RedGreenBlueAlpha, png);
 			return png.ToArray();
 		}
-
-		static void Chunk(Stream s, string type, byte[] data) {
-			byte[] t = Encoding.ASCII.GetBytes(type);
-			uint crc = 0xFFFFFFFF;
-			foreach (byte b in t.Concat(data)) {
-				crc ^= b;
-				for (int k = 0; k < 8; k++) crc = (crc >> 1) ^ (0xEDB88320u & (uint)-(int)(crc & 1));
-			}
-			crc ^= 0xFFFFFFFF;
-			WriteBE(s, (uint)data.Length); s.Write(t, 0, 4); s.Write(data, 0, data.Length); WriteBE(s, crc);
-		}
-
-		static void WriteBE(Stream s, uint v) => s.Write(new[] { (byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v }, 0, 4);
 
 		// Packs the textures side by side in one row; returns their UV rectangles in this atlas.
 		public Rect[] PackTextures(Texture2D[] textures, int padding, int maximumAtlasSize = 2048) {

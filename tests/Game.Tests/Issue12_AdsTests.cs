@@ -280,7 +280,15 @@ namespace Game.Tests
 		// ---- 4. Cross-promotion (icons and descriptor served from a file:// folder) ----
 
 		static string Data => Application.persistentDataPath;
-		static readonly byte[] Png = new Texture2D(3, 2).EncodeToPNG();
+		static readonly byte[] Png = Icon();
+
+		/// <summary>A 3x2 icon: its bottom row (Unity's row 0) red, its top row blue.</summary>
+		static byte[] Icon()
+		{
+			var t = new Texture2D(3, 2);
+			t.SetPixels(new[] { Color.red, Color.red, Color.red, Color.blue, Color.blue, Color.blue });
+			return t.EncodeToPNG();
+		}
 
 		static string Descriptor(int version, params string[] games) =>
 			"{\"Version\":" + version + ",\"games\":[" + string.Join(",", games.Select(g =>
@@ -339,6 +347,7 @@ namespace Game.Tests
 			c.ShowPromoWindow(4);
 			Assert.True(c.PromoWindow.activeSelf);
 			Assert.Equal(3, c.PromoImage.sprite.texture.width);
+			Assert.Equal(Color.red, c.PromoImage.sprite.texture.GetPixels(0, 0, 1, 1)[0]);
 			c.PlayBtn.onClick.Invoke();
 			c.OkBtn.onClick.Invoke();
 			Assert.Equal(new[] { "market://details?id=pkg.a", "market://details?id=pkg.a" }, Application.OpenedUrls);
