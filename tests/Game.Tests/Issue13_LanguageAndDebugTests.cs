@@ -410,8 +410,8 @@ namespace Game.Tests
 		{
 			EngineLoop.RegisterPrefab("Sword", () => new GameObject("Sword"));
 			var db = Add<InvDatabase>("Database");
-			db.items.Add(new InvBaseItem { id16 = 1, name = "Sword", slot = InvBaseItem.Slot.Weapon, attachment = Resources.Load<GameObject>("Sword") });
-			db.items.Add(new InvBaseItem { id16 = 2, name = "Shield", slot = InvBaseItem.Slot.Shield });
+			db.items.Add(new InvBaseItem { id = 1, name = "Sword", slot = InvBaseItem.Slot.RightHand, attachment = Resources.Load<GameObject>("Sword") });
+			db.items.Add(new InvBaseItem { id = 2, name = "Shield", slot = InvBaseItem.Slot.LeftHand });
 			return db;
 		}
 
@@ -429,30 +429,30 @@ namespace Game.Tests
 			Database();
 			var hero = Add<InvEquipment>("Hero");
 			var hand = Add<InvAttachmentPoint>("Hand");
-			hand.slot = InvBaseItem.Slot.Weapon;
+			hand.slot = InvBaseItem.Slot.RightHand;
 			hand.transform.parent = hero.transform;
 			hero.gameObject.AddComponent<EquipItems>().itemIDs = new[] { 1, 2, 99 };
-			var weapon = Slot<UIEquipmentSlot>("WeaponSlot");
+			var weapon = Slot<UIEquipmentSlot>("HandSlot");
 			weapon.equipment = hero;
-			weapon.slot = InvBaseItem.Slot.Weapon;
+			weapon.slot = InvBaseItem.Slot.RightHand;
 			var bag = Slot<UIStorageSlot>("BagSlot");
 			bag.storage = Add<UIItemStorage>("Bag");
 			Step(2);
-			Assert.Equal("Sword", hero.GetItem(InvBaseItem.Slot.Weapon).baseItem.name);
-			Assert.Equal("Shield", hero.GetItem(InvBaseItem.Slot.Shield).baseItem.name);
+			Assert.Equal("Sword", hero.GetItem(InvBaseItem.Slot.RightHand).baseItem.name);
+			Assert.Equal("Shield", hero.GetItem(InvBaseItem.Slot.LeftHand).baseItem.name);
 			Assert.Null(hero.GetComponent<EquipItems>());
 			Assert.StartsWith("Sword", hand.transform.GetChild(0).name);
-			Assert.EndsWith(" Sword", weapon.label.text);
+			Assert.StartsWith("Sword (", weapon.label.text);
 
 			Click(weapon.gameObject);
 			Click(bag.gameObject);
 			Step();
-			Assert.Null(hero.GetItem(InvBaseItem.Slot.Weapon));
+			Assert.Null(hero.GetItem(InvBaseItem.Slot.RightHand));
 			Assert.Equal(0, hand.transform.childCount);
 			Assert.Equal("Sword", bag.storage.GetItem(0).baseItem.name);
-			Assert.EndsWith(" Sword", bag.label.text);
+			Assert.StartsWith("Sword (", bag.label.text);
 			Assert.Equal("Empty", weapon.label.text);
-			Assert.Null(UIItemSlot.draggedItem);
+			Assert.Null(UIItemSlot.held);
 		}
 
 		[Fact]
@@ -462,7 +462,7 @@ namespace Game.Tests
 			var button = Add<EquipRandomItem>("RandomButton");
 			button.equipment = Add<InvEquipment>("Hero");
 			Click(button.gameObject);
-			var equipped = button.equipment.equippedItems.Where(i => i != null).ToList();
+			var equipped = new[] { InvBaseItem.Slot.LeftHand, InvBaseItem.Slot.RightHand }.Select(button.equipment.GetItem).Where(i => i != null).ToList();
 			Assert.Single(equipped);
 			Assert.Contains(equipped[0].baseItem.name, new[] { "Sword", "Shield" });
 		}
