@@ -172,6 +172,27 @@ namespace Game.Tests
 			Assert.Equal(50f, Value("S_happy"), 3);
 		}
 
+		[Fact]
+		public void TheUiCameraLetsATouchOnHerThrough()
+		{
+			Room("LivingRoom_Scene");
+			var pet = Pet();
+			Add<GLIptController>("GLIptController");
+			var head = Spot("HS_head");
+			new GameObject("UI Camera") { tag = "UICamera" }.AddComponent<Camera>();
+			Step();
+			Set("S_happy", 50);
+			// Her head is 5 units off: beyond the UI camera's 1-unit probe.
+			foreach (var phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+			{
+				Input.SetTouches(new Touch { phase = phase });
+				Physics.QueueHit(new RaycastHit { collider = head, distance = 5 });
+				Step();
+			}
+			Assert.StartsWith("touch_head_0", Clip(pet));
+			Assert.Equal(55f, Value("S_happy"), 3);
+		}
+
 		[Theory]
 		[InlineData(1.5f, "LivingRoom_Scene")]
 		[InlineData(0.5f, "BedRoom_Scene")]
