@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class EventDelegate {
 	public delegate void Callback();
-	Callback mCallback;
+	internal Callback mCallback;
 	public bool oneShot;
 
 	public EventDelegate(Callback call) { mCallback = call; }

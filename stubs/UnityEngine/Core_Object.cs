@@ -80,7 +80,7 @@ namespace UnityEngine {
 		}
 
 		static readonly HashSet<Type> coreTypes = new() { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
-		// Game scripts: the fields Unity serializes (public or [SerializeField]); stand-in types: all fields. Delegates and dictionaries keep their initial value.
+		// Game scripts: the fields Unity serializes (public or [SerializeField]); stand-in types: all fields. Delegates and dictionaries keep their initial value; an EventDelegate's target is remapped.
 		static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map) {
 			for (var t = src.GetType(); t != null && !coreTypes.Contains(t); t = t.BaseType) {
 				bool game = t.Assembly != typeof(Object).Assembly;
@@ -94,6 +94,7 @@ namespace UnityEngine {
 
 		static object Remap(object v, Dictionary<Object, Object> map) {
 			if (v is Object o) return map.TryGetValue(o, out var r) ? r : o;
+			if (v is EventDelegate d) return new EventDelegate(d.mCallback?.Target is Object t && map.TryGetValue(t, out var rt) ? (EventDelegate.Callback)Delegate.CreateDelegate(typeof(EventDelegate.Callback), rt, d.mCallback.Method) : d.mCallback) { oneShot = d.oneShot };
 			if (v is Array a) {
 				var c = (Array)a.Clone();
 				if (!a.GetType().GetElementType().IsPrimitive) for (int i = 0; i < c.Length; i++) c.SetValue(Remap(c.GetValue(i), map), i);

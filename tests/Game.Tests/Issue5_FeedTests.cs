@@ -27,8 +27,7 @@ namespace Game.Tests
 			var b = new GameObject("Control - Colored Button - FoodPic");
 			b.AddComponent<UISprite>();
 			b.AddComponent<BoxCollider>();
-			b.AddComponent<UIButton>();
-			b.AddComponent<FoodSpriteButton_DiningRoom>();
+			EventDelegate.Add(b.AddComponent<UIButton>().onClick, b.AddComponent<FoodSpriteButton_DiningRoom>().FoodButtonClick);
 			b.AddComponent<DiningRoomDragAndDropItem>();
 			return b;
 		}
@@ -111,7 +110,7 @@ namespace Game.Tests
 			float exp = DALPetExp.GetEXPofLevel();
 
 			// A tap eats one: count, save, status, experience, chewing, and the flying copy.
-			Button(ctl, "F_apple").GetComponent<FoodSpriteButton_DiningRoom>().FoodButtonClick();
+			Click(Button(ctl, "F_apple"));
 			Assert.Equal("1", CountOn(ctl, "F_apple"));
 			Assert.Equal(1, SavedCount("F_apple"));
 			Assert.Equal(60f, hunger.GetValue(), 3);
