@@ -35,7 +35,7 @@ namespace UnityEngine.Advertisements {
 		public Action<ShowResult> resultCallback { get; set; }
 	}
 
-	// Never ready unless a test calls SetReady; Show then ends the ad at once with the result given there.
+	// Never ready unless a test calls SetReady; Show then plays the ad, which ends on the next step with the result given there.
 	public static class Advertisement {
 		static readonly Dictionary<string, ShowResult> ready = new Dictionary<string, ShowResult>();
 
@@ -60,8 +60,16 @@ namespace UnityEngine.Advertisements {
 			if (!ready.TryGetValue(p, out ShowResult r)) return;
 			ready.Remove(p);
 			Shown.Add(p);
-			showOptions?.resultCallback?.Invoke(r);
+			var player = new GameObject("UnityAdsPlayer").AddComponent<AdPlayer>();
+			Object.DontDestroyOnLoad(player);
+			player.done = () => showOptions?.resultCallback?.Invoke(r);
 		}
+	}
+
+	// The ad on screen: it ends at its first Update.
+	class AdPlayer : MonoBehaviour {
+		internal Action done;
+		void Update() { Destroy(gameObject); done(); }
 	}
 }
 

@@ -107,6 +107,7 @@ namespace Game.Tests
 
 			Advertisement.SetReady("rewardedVideo", ShowResult.Skipped);
 			ctl.WatchVedio();
+			Step();
 			Assert.Equal(100f, DALPetStatus.GetStatusObj_Sleep().GetValue());
 			Assert.False(ctl._lablenostrenth.activeSelf);
 			Step(100);

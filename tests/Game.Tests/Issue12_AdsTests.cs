@@ -126,7 +126,10 @@ namespace Game.Tests
 		static AdsVedio GiftScene(out TouchGift gift)
 		{
 			Ads();
+			Add<GLIptController>("GLIptController");
+			new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
 			gift = Add<TouchGift>("TouchGift");
+			gift.gameObject.AddComponent<BoxCollider>();
 			var slide = gift.gameObject.AddComponent<TweenPosition>();
 			slide.from = new Vector3(300, 0, 0);
 			slide.enabled = false;
@@ -149,6 +152,14 @@ namespace Game.Tests
 				v.selectlabel[i].gameObject.AddComponent<TweenScale>().enabled = false;
 			}
 			return v;
+		}
+
+		// A tap on the gift (GLIptController clicks it twice), then the step on which the ad ends.
+		static void Tap(TouchGift gift)
+		{
+			Input.SetTouches(new Touch { phase = TouchPhase.Began });
+			Physics.QueueHit(gift.GetComponent<Collider>(), Vector3.zero);
+			Step(2);
 		}
 
 		static Messager MessagerScene()
@@ -176,7 +187,7 @@ namespace Game.Tests
 			Step(1, 1f);
 			Assert.True(slide.enabled);
 			Step(2, 1f);
-			gift.Click();
+			Tap(gift);
 			Assert.Equal(new[] { "rewardedVideo" }, Advertisement.Shown);
 			Assert.True(v.panel2.activeSelf);
 			Assert.False(v.panel1.activeSelf);
@@ -209,7 +220,7 @@ namespace Game.Tests
 			var v = GiftScene(out var gift);
 			Advertisement.SetReady("rewardedVideo", result);
 			Step();
-			gift.Click();
+			Tap(gift);
 			Assert.Equal(new[] { "rewardedVideo" }, Advertisement.Shown);
 			Assert.False(v.panel1.activeSelf);
 			Assert.False(v.panel2.activeSelf);
@@ -221,7 +232,7 @@ namespace Game.Tests
 			var v = GiftScene(out var gift);
 			Advertisement.SetReady("rewardedVideo", ShowResult.Finished);
 			Step();
-			gift.Click();
+			Tap(gift);
 			v.SelectGift(v.selectbutton[0]);
 			int coins = DALPetExp.GetCoinCount();
 			v.SelectGift(v.selectbutton[1]);

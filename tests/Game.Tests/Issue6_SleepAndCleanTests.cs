@@ -216,6 +216,7 @@ namespace Game.Tests
 			Assert.False(refill._obj_coin.activeSelf);
 
 			refill.ButtonFullSleepValue();
+			Step();
 			Assert.Equal(new[] { "rewardedVideo" }, Advertisement.Shown);
 			Assert.Equal(100f, DALPetStatus.GetStatusObj_Sleep().GetValue());
 			Assert.Equal(coins, DALPetExp.GetCoinCount());
