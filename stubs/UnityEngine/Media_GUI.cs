@@ -31,9 +31,9 @@ namespace UnityEngine {
 		public static Matrix4x4 matrix = Matrix4x4.identity;
 		public static GUISkin skin { get => mSkin == null ? mSkin = new GUISkin() : mSkin; set => mSkin = value; }
 
-		// Stand-in only: the last 200 texts drawn by Label, Box, Button and Toggle, oldest first.
+		// Stand-in only: the last 200 texts (an image toggle's: the image's name) drawn by Label, Box, Button and Toggle, oldest first.
 		public static readonly List<string> Drawn = new List<string>();
-		// Stand-in only: the next Button (or Toggle) whose text equals label reports a click, once.
+		// Stand-in only: the next Button (or Toggle) whose text, or image's name, equals label reports a click, once.
 		public static void PressNext(string label) => presses.Add(label);
 		// Stand-in only: the next TextField/TextArea returns this text, as if typed.
 		public static void SetNextText(string text) => texts.Enqueue(text);
@@ -59,7 +59,7 @@ namespace UnityEngine {
 		public static void EndScrollView() { }
 		public static void DrawTexture(Rect position, Texture image) { }
 		public static bool Toggle(Rect position, bool value, string text) => Pressed(text) ? !value : value;
-		public static bool Toggle(Rect position, bool value, Texture image) => value;
+		public static bool Toggle(Rect position, bool value, Texture image) => Pressed(image?.name) ? !value : value;
 	}
 
 	public static class GUILayout {

@@ -303,6 +303,17 @@ namespace Game.Tests
 			Assert.Null(runner.GetComponent<UISpriteAnimation>());
 		}
 
+		[Fact]
+		public void GUITestsImageToggleIsShownAndTurnsOnWhenPressed()
+		{
+			var test = Add<GUITest>("GUITest");
+			test.aTexture = new Texture { name = "ToggleImage" };
+			GUI.PressNext("ToggleImage");
+			Step();
+			Assert.Contains("ToggleImage", GUI.Drawn);
+			Assert.True((bool)typeof(GUITest).GetField("toggleImg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(test));
+		}
+
 		// ---- 4. Logging ----
 
 		static string Data => Application.persistentDataPath;
