@@ -14,15 +14,15 @@ namespace I2.Loc
 		public static string CurrentLanguage {
 			get {
 				UpdateSources();
-				if (mCurrentLanguage == null || GetSupportedLanguage(mCurrentLanguage, false) == null) {
+				if (mCurrentLanguage == null) {
 					var all = GetAllLanguages();
 					mCurrentLanguage = GetSupportedLanguage(Application.systemLanguage.ToString(), true) ?? (all.Count > 0 ? all[0] : string.Empty);
 				}
 				return mCurrentLanguage;
 			}
 			set {
-				string lang = GetSupportedLanguage(value, true);
-				if (lang == null || lang == mCurrentLanguage) return;
+				string lang = GetSupportedLanguage(value, true) ?? value;
+				if (lang == mCurrentLanguage) return;
 				mCurrentLanguage = lang;
 				LocalizeAll();
 			}
