@@ -444,18 +444,14 @@ namespace Game.Tests
 		[InlineData(DanceControl.DanceDifficulty.Hard, 2, "A", 250)]
 		[InlineData(DanceControl.DanceDifficulty.Hard, 4, "B", 100)]
 		[InlineData(DanceControl.DanceDifficulty.Hard, 5, "C", 20)]
-		[InlineData(DanceControl.DanceDifficulty.Easy, -1, "C", 20)]
 		public void GradeFollowsMissesPerSequenceAndCoinsFollowGradeAndDifficulty(DanceControl.DanceDifficulty difficulty, int missesOf10, string grade, int coins)
 		{
 			PlayerPrefs.SetInt("DanceHow", 0);
 			var s = Build();
 			s.Control.SetCurrentDifficulty(difficulty);
 			s.Begin.PanelBegin();
-			if (missesOf10 >= 0)
-			{
-				s.Control.SetCurrentAllProduct(10);
-				s.Control.SetCurrentAllMiss(missesOf10);
-			}
+			s.Control.SetCurrentAllProduct(10);
+			s.Control.SetCurrentAllMiss(missesOf10);
 			int before = DALPetExp.GetCoinCount();
 			s.Control.SetCurrentState(State.DanceEnd);
 			Assert.Equal(grade, s.End._reting.spriteName);

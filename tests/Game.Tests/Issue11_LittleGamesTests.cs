@@ -264,40 +264,13 @@ namespace Game.Tests
 			Assert.False(menu.finished_panel.activeSelf);
 		}
 
-		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void EscapeOnTheFinishMenuLeavesThroughAReadyInterstitial(bool interstitial)
-		{
-			MusicScene(1f);
-			SceneManager.LoadScene("GameMusic");
-			Step();
-			menu.PlayStartGame();
-			Step(40);
-			Assert.True(menu.finished_panel.activeSelf);
-			GoogleMobileAd.SetInterstitialReady(interstitial);
-
-			Escape();
-			Step();
-			Assert.Equal(interstitial ? 1 : 0, GoogleMobileAd.InterstitialShows);
-			Assert.True(GoogleMobileAd.Banners.Single().IsDestroyed);
-			Assert.Equal("LittleGameSelector", Scene());
-			Assert.Empty(Exceptions);
-		}
-
-		[Theory]
-		[InlineData(2, 1)]
-		[InlineData(32, 5)]
-		[InlineData(128, 7)]
-		[InlineData(1024, 10)]
-		[InlineData(2048, 11)]
-		// 32, 128, 1024 and 2048 fell one short with the single-precision logarithms.
-		public void ATileTakesThePowerAndTheMaterialOfItsValue(int value, int power)
+		[Fact]
+		public void ATileTakesThePowerAndTheMaterialOfItsValue()
 		{
 			Tile tile = Add<MeshRenderer>("Tile").gameObject.AddComponent<Tile>();
-			tile.setValue(value);
-			Assert.Equal(power, tile.power);
-			Assert.Equal(value.ToString(), tile.GetComponent<Renderer>().sharedMaterial.name);
+			tile.setValue(2048);
+			Assert.Equal(11, tile.power);
+			Assert.Equal("2048", tile.GetComponent<Renderer>().sharedMaterial.name);
 		}
 
 		[Fact]

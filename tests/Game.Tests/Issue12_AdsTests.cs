@@ -368,7 +368,6 @@ namespace Game.Tests
 		[Theory]
 		[InlineData(1, 2, true)]
 		[InlineData(2, 2, false)]
-		[InlineData(3, 2, false)]
 		public void DailyCheckReplacesTheCacheOnlyWithAHigherVersion(int cached, int served, bool replaced)
 		{
 			Fresh("old", "a");

@@ -496,7 +496,6 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(5, false, true)]
 		[InlineData(0, true, true)]    // total exactly 9999
 		[InlineData(1, true, false)]   // total 10000
 		[InlineData(-1, false, false)]

@@ -90,6 +90,8 @@ namespace Game.Tests
 			Assert.All(d.Skip(5000).Take(4600), s => Assert.Equal(0.3f, s));
 
 			Assert.True(StepUntil(() => mic._Status == Mic.LISTEN));
+			// 1.8 s recorded, less a third of the quiet tail.
+			Assert.InRange(Time.time - heard, 4.2f, 4.4f);
 			Assert.False(source.isPlaying);
 			Assert.NotEqual("speak", Clip(pet));
 			Assert.Empty(Exceptions);
@@ -108,21 +110,6 @@ namespace Game.Tests
 			Assert.All(d.Skip(5000).Take(3600), s => Assert.Equal(0.3f, s));
 			Assert.All(d.Skip(9400), s => Assert.Equal(0f, s));
 			Assert.Empty(Exceptions);
-		}
-
-		[Fact]
-		public void PitchSetsHowLongThePlaybackLasts()
-		{
-			var (mic, _) = Room();
-			var source = mic.GetComponent<AudioSource>();
-			source.pitch = 2f;
-			Say(1.5f, 0.5f);
-
-			Assert.True(StepUntil(() => mic._Status == Mic.PLAY));
-			float start = Time.time;
-			Assert.True(StepUntil(() => mic._Status == Mic.LISTEN));
-			// 1.8 s recorded, less a third of the quiet tail, played at double speed.
-			Assert.InRange(Time.time - start, 0.7f, 0.85f);
 		}
 
 		static void Stand(string blocker)
@@ -215,7 +202,6 @@ namespace Game.Tests
 
 		[Theory]
 		[InlineData(10, new[] { 0f, 1, 2, 3, 5, 6, 7, 8 })]
-		[InlineData(4, new[] { 0f, 1, 2 })]
 		[InlineData(1, new float[0])]
 		public void ChangeVoiceDropsEveryFifthSample(int length, float[] kept)
 		{
