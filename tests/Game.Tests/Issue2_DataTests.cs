@@ -46,11 +46,21 @@ namespace Game.Tests
 
 		static void ReLoadItems() { DALPetItem.ReLoad(); DALItemType.ReLoad(); }
 
-		static List<string> OpensOf(string itemId)
+		/// <summary>Runs SQL on the player's pet db with the values as parameters $0, $1...; returns the rows' first column.</summary>
+		static List<string> PetSql(string sql, params string[] values)
 		{
-			var dt = ModelGlobalHelper.PetDB.ExecuteQuery("select Opens from t_PetItem where ItemId='" + itemId + "'");
-			return dt.Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Opens"]).ToList();
+			using var conn = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + SavePath(ModelGlobalHelper.TALKING_PET_DB) + ";Pooling=False");
+			conn.Open();
+			using var cmd = conn.CreateCommand();
+			cmd.CommandText = sql;
+			for (int i = 0; i < values.Length; i++) cmd.Parameters.AddWithValue("$" + i, values[i]);
+			using var r = cmd.ExecuteReader();
+			var rows = new List<string>();
+			while (r.Read()) rows.Add(r.GetString(0));
+			return rows;
 		}
+
+		static List<string> OpensOf(string itemId) { return PetSql("select Opens from t_PetItem where ItemId=$0", itemId); }
 
 		[Theory]
 		[InlineData("pi")]
@@ -137,7 +147,7 @@ namespace Game.Tests
 			do { apple.Buy(); buys++; } while (apple.GetBoughtCount() == banana);
 			try
 			{
-				ModelGlobalHelper.PetDB.ExecuteNonQuery("insert into t_PetItem(ItemId,Opens) values('F_banana','" + OpensOf("F_apple").Last() + "')");
+				PetSql("insert into t_PetItem(ItemId,Opens) values($0,$1)", "F_banana", OpensOf("F_apple").Last());
 				ReLoadItems();
 				Assert.Equal(banana, DALPetItem.GetObjById("F_banana").GetBoughtCount());
 				Assert.Empty(OpensOf("F_banana"));
@@ -145,7 +155,7 @@ namespace Game.Tests
 			finally
 			{
 				foreach (var opens in bananaRows)
-					ModelGlobalHelper.PetDB.ExecuteNonQuery("insert into t_PetItem(ItemId,Opens) values('F_banana','" + opens + "')");
+					PetSql("insert into t_PetItem(ItemId,Opens) values($0,$1)", "F_banana", opens);
 				for (int i = 0; i < buys; i++) DALPetItem.GetObjById("F_apple").Eat();
 			}
 		}
