@@ -93,9 +93,7 @@ public class ChangeClothUI : MonoBehaviour
         //购买衣服增加木头人容貌
         DALPetStatus.GetStatusObj_Beauty().AddValue(50);
 
-        // Only the plain UnlockCoins is taken here, although the check above requires UnlockCoins
-        // × UnlockRatio.
-        DALPetExp.SubCoin(currentLoader.LoadedItem.UnlockCoins);
+        DALPetExp.SubCoin(currentLoader.LoadedItem.UnlockCoins * UnlockRatio);
         //Buy的时候就Active
 
         currentLoader.LoadedItem.Active();

@@ -297,8 +297,7 @@ public class UIController_ChangeFurnitureScene : MonoBehaviour
 
 	public void Click_LockBuy ()
 	{
-		// The locked purchase skips the level check but needs UnlockRatio times the coins. Buy
-		// itself still deducts only the base UnlockCoins.
+		// The locked purchase skips the level check, and needs and takes UnlockRatio times the coins.
 		if (DALPetExp.GetCoinCount () < currentLoader.LoadedItem.UnlockCoins * UnlockRatio) {
 			
 			OnNotEnoughConis ();
@@ -308,7 +307,7 @@ public class UIController_ChangeFurnitureScene : MonoBehaviour
 		UnlockElement.SetActive (false);
 		LockedUI.SetActive (false);
 
-		Buy ();
+		Buy (UnlockRatio);
 
 		
 	}
@@ -334,7 +333,7 @@ public class UIController_ChangeFurnitureScene : MonoBehaviour
 
 
 		
-	private void Buy ()
+	private void Buy (int ratio = 1)
 	{
 		if (currentLoader.LoadedItem.Buy () == null) {
 			print ("No " + currentLoader.LoadedItem + "Buy Event");
@@ -342,7 +341,7 @@ public class UIController_ChangeFurnitureScene : MonoBehaviour
 		
 		Debug.Log ("Buy" + currentLoader.LoadedItem);
 		
-		DALPetExp.SubCoin (currentLoader.LoadedItem.UnlockCoins);
+		DALPetExp.SubCoin (currentLoader.LoadedItem.UnlockCoins * ratio);
 		
 		// An item that is still upgrading is paid for but not switched on until the upgrade ends.
 		if (!ItemUpgradeController.IsUpgrading (currentLoader.LoadedItemId)) {

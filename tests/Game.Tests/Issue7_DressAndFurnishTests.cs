@@ -335,10 +335,10 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData("cloth", "top_03", 2, 1)]
-		[InlineData("head", "hair_03", 2, 3)]
-		[InlineData("furniture", "lamp_02", 1, 1)]
-		public void ALevelLockedItemIsRefusedByBuyAndLockBuyNeedsThreeTimesItsPrice(string screen, string id, int steps, int paidTimes)
+		[InlineData("cloth", "top_03", 2)]
+		[InlineData("head", "hair_03", 2)]
+		[InlineData("furniture", "lamp_02", 1)]
+		public void ALevelLockedItemIsRefusedByBuyAndLockBuyTakesThreeTimesItsPrice(string screen, string id, int steps)
 		{
 			SetLevel(0);
 			DALPetExp.SubCoin(DALPetExp.GetCoinCount());
@@ -358,7 +358,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { Term("UnlockLevel") + " " + Item(id).UnlockLevel, (3 * price).ToString() }, ((GameObject)ui.LockedUI).GetComponentsInChildren<UILabel>().Select(l => l.text));
 			DALPetExp.AddCoin(1);
 			ui.Click_LockBuy();
-			Assert.True(Item(id).IsBought() && Item(id).IsActive() && DALPetExp.GetCoinCount() == (3 - paidTimes) * price);
+			Assert.True(Item(id).IsBought() && Item(id).IsActive() && DALPetExp.GetCoinCount() == 0);
 			Assert.Empty(Exceptions);
 		}
 
