@@ -90,9 +90,8 @@ public class ItemUpgradeController : MonoBehaviour {
 			this._lastTime = now;
 		}
 		if (seconds >= 1) {
-			// Whole seconds are counted but the reference time becomes now, so the fraction of a
-			// second is dropped at each step.
-			this._lastTime = now;
+			// The reference time moves on by the whole seconds taken off, so the fraction is kept.
+			this._lastTime = this._lastTime.AddSeconds (seconds);
 			
 			bool isChange = false;
 			foreach(string itemId in this.m_dict_upgradeTime.Keys) {

@@ -312,8 +312,7 @@ namespace Game.Tests
 			Click(ui.FurnButtons[2]);
 			Assert.Equal("lamp_03", ui.currentLoader.LoadedItemId);
 			var keeper = Object.FindObjectOfType<ItemUpgradeController>();
-			keeper._lastTime = keeper._lastTime.AddSeconds(-30);
-			Step(15);
+			for (int i = 0; i < 12; i++) { keeper._lastTime = keeper._lastTime.AddSeconds(-2.5); Step(15); }
 			int left = ItemUpgradeController.GetSecondsToCompelete("lamp_03");
 			Assert.InRange(left, 85, 90);
 			Assert.Equal("1" + Term("Minute") + (left - 60) + Term("Second"), ui.L_TimeCountShow.text);
