@@ -29,8 +29,9 @@ public class LittleGameController : MonoBehaviour
 
         Time.timeScale = 1;
 
-        // Range(0, 3) on ints yields 0, 1 or 2, so about one visit in three loads the interstitial
-        // and subscribes the close handler here.
+        //谷歌 插屏 广告 。
+        GoogleMobileAd.OnInterstitialClosed += OnInterstisialsClosed;
+        // Range(0, 3) on ints yields 0, 1 or 2, so about one visit in three loads the interstitial.
         if (UnityEngine.Random.Range (0, 3) == 0)
         {
             InitInterstital();
@@ -45,9 +46,11 @@ public class LittleGameController : MonoBehaviour
         {
             GoogleMobileAd.LoadInterstitialAd();
         }
+    }
 
-        //谷歌 插屏 广告 。
-        GoogleMobileAd.OnInterstitialClosed += OnInterstisialsClosed;
+    void OnDestroy ()
+    {
+        GoogleMobileAd.OnInterstitialClosed -= OnInterstisialsClosed;
     }
 
     /// <summary>
@@ -113,7 +116,7 @@ public class LittleGameController : MonoBehaviour
 
     public void BackToMainGame ()
     {
-        // With a ready ad, leaving is handed to the close callback subscribed in InitInterstital.
+        // With a ready ad, leaving is handed to the close callback subscribed in Start.
         if (GoogleMobileAd.IsInterstitialReady)
         {
             GoogleMobileAd.ShowInterstitialAd();

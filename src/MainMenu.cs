@@ -57,6 +57,11 @@ public class MainMenu : MonoBehaviour {
         ExitLittleGame();
     }
 
+    void OnDestroy()
+    {
+        GoogleMobileAd.OnInterstitialClosed -= OnInterstisialsClosed;
+    }
+
     void InitBanner()
     {
         bannerView = GoogleMobileAd.CreateAdBanner(TextAnchor.LowerCenter, GADBannerSize.SMART_BANNER);

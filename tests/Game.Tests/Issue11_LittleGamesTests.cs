@@ -54,11 +54,11 @@ namespace Game.Tests
 			Assert.Equal("LittleGameSelector", Scene());
 		}
 
-		// The controller loads and listens for the interstitial on about one visit in three (its first Random.Range).
-		static void SeedAVisitThatLoadsTheInterstitial()
+		// The controller loads the interstitial on about one visit in three (its first Random.Range).
+		static void SeedAVisit(bool loads)
 		{
 			int seed = 0;
-			do { Random.InitState(++seed); } while (Random.Range(0, 3) != 0);
+			do { Random.InitState(++seed); } while ((Random.Range(0, 3) == 0) != loads);
 			Random.InitState(seed);
 		}
 
@@ -115,13 +115,13 @@ namespace Game.Tests
 		}
 
 		[Theory]
-		[InlineData(false)]
-		[InlineData(true)]
-		public void BackGoesToTheRoomThroughAReadyInterstitial(bool interstitial)
+		[InlineData(false, true)]
+		[InlineData(true, false)]
+		public void BackGoesToTheRoomThroughAReadyInterstitial(bool interstitial, bool loads)
 		{
-			SeedAVisitThatLoadsTheInterstitial();
+			SeedAVisit(loads);
 			EnterHub();
-			Assert.Equal(1, GoogleMobileAd.InterstitialLoads);
+			Assert.Equal(loads ? 1 : 0, GoogleMobileAd.InterstitialLoads);
 			GoogleMobileAd.SetInterstitialReady(interstitial);
 
 			ui.BackToMainGame();
@@ -204,8 +204,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheMusicGamePlaysPausesOnEscapeEndsOnYesAndPaysHappinessBackInTheHub()
+		public void TheMusicGamePlaysPausesOnEscapeEndsOnYesAndPaysHappinessBackInTheHubWhoseBackLeadsToTheRoom()
 		{
+			SeedAVisit(true);
 			Sleep(80);
 			DALPetStatus.GetStatusObj_Happy().DebugSetNormalizedValue(0.5f);
 			games[1] = "GameMusic";
@@ -235,11 +236,19 @@ namespace Game.Tests
 			Assert.False(song.isPlaying);
 			float played = Time.time - LittleGameData.Game_Start_Time;
 			Assert.InRange(played, 11f, 12f);
+			GoogleMobileAd.SetInterstitialReady(true);
 			menu.EndLittleGame();
 			Step();
 			Assert.Equal(50f + played / 5f, DALPetStatus.GetStatusObj_Happy().GetValue(), 1);
 			Assert.True(GoogleMobileAd.Banners.Single().IsDestroyed);
 			Assert.Equal("LittleGameSelector", Scene());
+			// Left scenes no longer hear the interstitial close: Back from this visit reaches the room.
+			Step(30);
+			float happy = DALPetStatus.GetStatusObj_Happy().GetValue();
+			GoogleMobileAd.SetInterstitialReady(true);
+			ui.BackToMainGame();
+			Step();
+			Assert.Equal(("LivingRoom_Scene", happy), (Scene(), DALPetStatus.GetStatusObj_Happy().GetValue()));
 			Assert.Empty(Exceptions);
 		}
 
