@@ -101,8 +101,9 @@ public class LevelUp_UIController : MonoBehaviour
     {
         Transform _target = transform.Find("LevelupunlockItems - " + (CurrentLevel < 1 ? 1 : CurrentLevel).ToString());
         Transform _from = transform.Find("LevelupunlockItems - " + (CurrentLevel - 1 < 1 ? 1 : CurrentLevel - 1).ToString());
-        // At level 1 the start and target item are the same, so lowering the start item gives the
-        // walk some distance.
+        // At level 1 the start and target item are the same, so the target point is taken first and
+        // lowering the start item gives the walk some distance.
+        Vector3 _to = _target.position;
         if (CurrentLevel == 1)
         {
             _from.position = _from.position - new Vector3(0,0.2f,0);
@@ -118,7 +119,7 @@ public class LevelUp_UIController : MonoBehaviour
                 _tween.SetStartToCurrentValue();
                 // The tween runs in this object's local space, so the world point is converted;
                 // the 0.2 lift keeps the marker above the item.
-                _tween.to = transform.InverseTransformPoint(_target.transform.position + new Vector3(0, 0.2f, 0));
+                _tween.to = transform.InverseTransformPoint(_to + new Vector3(0, 0.2f, 0));
                 print(_tween.to);
                 _tween.Toggle();
             }

@@ -392,6 +392,8 @@ namespace Game.Tests
 			Step(10);
 			Assert.Equal("LevelButton-Upgrade", GameObject.Find("LevelupunlockItems - 1").GetComponent<UISprite>().spriteName);
 			Assert.True(GameObject.Find("UpgradeSound").activeSelf);
+			var walk = GameObject.Find("Person").GetComponent<TweenPosition>();
+			Assert.Equal(0.2f, walk.to.y - walk.from.y, 3);   // at level 1 the walk rises from the lowered item
 
 			Assert.True(StepUntilScene("Scene_LevelUpRewards", 150));
 			Step();
