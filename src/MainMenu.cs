@@ -135,6 +135,7 @@ public class MainMenu : MonoBehaviour {
 
     public void RestartGame()
     {
+        OnDestroyBanner();
         SceneManager.LoadScene("GameMusic");
     }
 

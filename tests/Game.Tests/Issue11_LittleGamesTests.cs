@@ -267,7 +267,7 @@ namespace Game.Tests
 			MainMenu old = menu;
 			menu.RestartGame();
 			Step();
-			Assert.True(old == null);
+			Assert.True(old == null && GoogleMobileAd.Banners[0].IsDestroyed);
 			Assert.Equal("GameMusic", Scene());
 			Assert.True(menu.play_panel.activeSelf);
 			Assert.False(menu.finished_panel.activeSelf);
