@@ -221,10 +221,12 @@ public class UIController_ChangeFurnitureScene : MonoBehaviour
 			BuyFurnitureButton.gameObject.SetActive (false);
 			IfUseElement.SetActive (false);
 			UpgradeButton.SetActive (true);
+			UnlockElement.SetActive (false);
 		} else if (tpitem.IsBought ()) {
 			BuyFurnitureButton.gameObject.SetActive (false);
 			IfUseElement.SetActive (true);
 			UpgradeButton.SetActive (false);
+			UnlockElement.SetActive (false);
 		}
 		// The slider positions 0.75 and 0.25 stand for on and off. Update and Click_Active treat
 		// anything above 0.5 as on.

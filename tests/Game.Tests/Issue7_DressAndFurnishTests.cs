@@ -299,7 +299,7 @@ namespace Game.Tests
 			Run("Scene_ChangeFurniture", () => ui = Furniture());
 			Click(ui.FurnButtons[2]);
 			Right(ui, 2);
-			Assert.True(ui.UpgradeButton.activeSelf && !ui.BuyFurnitureButton.gameObject.activeSelf);
+			Assert.True(ui.UpgradeButton.activeSelf && !ui.BuyFurnitureButton.gameObject.activeSelf && !ui.UnlockElement.activeSelf);
 			Assert.Equal("2" + Term("Minute") + "0" + Term("Second"), ui.Upgrade_TotalMinLabel.text);
 			int coins = DALPetExp.GetCoinCount();
 			ui.Click_UpgredeBuy();
@@ -310,7 +310,8 @@ namespace Game.Tests
 			ui.Click_UpgredeBuy();
 			Assert.True(!Item("sofa_03").IsBought() && DALPetExp.GetCoinCount() == coins - 250);
 			Click(ui.FurnButtons[2]);
-			Assert.Equal("lamp_03", ui.currentLoader.LoadedItemId);
+			ui.CLick_Left(); ui.CLick_Right();   // from the locked lamp_02 to the bought lamp_03
+			Assert.Equal(("lamp_03", false), (ui.currentLoader.LoadedItemId, ui.UnlockElement.activeSelf));
 			var keeper = Object.FindObjectOfType<ItemUpgradeController>();
 			for (int i = 0; i < 12; i++) { keeper._lastTime = keeper._lastTime.AddSeconds(-2.5); Step(15); }
 			int left = ItemUpgradeController.GetSecondsToCompelete("lamp_03");
