@@ -68,7 +68,7 @@ public class FullSleepValue:MonoBehaviour
 			return;
 		}
 		
-		DALPetExp.AddCoin (-50);
+		DALPetExp.SubCoin (50);
 
 		FullSleepResult ();
 	}

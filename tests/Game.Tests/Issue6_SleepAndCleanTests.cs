@@ -174,13 +174,13 @@ namespace Game.Tests
 		public void TheRefillSpendsFiftyCoinsAndFillsSleep()
 		{
 			DALPetExp.AddCoin(60);
-			int coins = DALPetExp.GetCoinCount();
+			int coins = DALPetExp.GetCoinCount(), total = DALPetExp.GetTotalCoin();
 			FullSleepValue refill = Refill(40, out GLAniController pet);
 			Assert.True(refill._obj_coin.activeSelf);
 			Assert.False(refill._obj_ads.activeSelf);
 
 			refill.ButtonFullSleepValue();
-			Assert.Equal(coins - 50, DALPetExp.GetCoinCount());
+			Assert.Equal((coins - 50, total), (DALPetExp.GetCoinCount(), DALPetExp.GetTotalCoin()));
 			Assert.Equal(100f, DALPetStatus.GetStatusObj_Sleep().GetValue());
 			Assert.True(refill._sleep_full.isPlaying);
 			Assert.Contains(pet.m_currentAniClip, WakeClips);
