@@ -538,7 +538,7 @@ public class UIStatusController : MonoBehaviour
     {
         if (AdsControl.instace)
         {
-            AdsControl.instace.ShowBanner();
+            AdsControl.instace.HideBanner();
         }
         MoreApp.instance.closeMoreAppPanel();
 	}
