@@ -38,10 +38,6 @@ public class GuitarGameplay : MonoBehaviour
 	{
 		Player().Stop();
 		MainMenu menu = GetComponent<MainMenu>();
-		if (menu == null)
-		{
-			menu = FindObjectOfType<MainMenu>();
-		}
 		if (menu != null)
 		{
 			menu.ShowFinishMenu();

@@ -187,7 +187,7 @@ namespace Game.Tests
 			{
 				var go = new GameObject("MainMenu");
 				go.AddComponent<AudioSource>();
-				go.AddComponent<GuitarGameplay>().Playlist = new[] { new SongData { Name = "song", Bpm = 120, Clip = AudioClip.Create("song", (int)(1000 * songSeconds), 1, 1000, false) } };
+				go.AddComponent<GuitarGameplay>().Playlist = new[] { new SongData { Clip = AudioClip.Create("song", (int)(1000 * songSeconds), 1, 1000, false) } };
 				go.AddComponent<SongPlayer>();
 				menu = go.AddComponent<MainMenu>();
 				menu.play_panel = new GameObject("PlayPanel");
