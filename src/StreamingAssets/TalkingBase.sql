@@ -57,7 +57,7 @@ INSERT INTO b_ItemType VALUES ('T_furn_lamp', 'type_furn_lamp_name', 'type_furn_
 
 -- UnlockCoins is the price. Flag bit 0: hidden when browsing. UpgradeSeconds > 0: a timed-upgrade furniture.
 -- A type's first item by Orderby is its default. A food's ResourceId is its sprite name, equal to its ItemId.
--- T_top items are bodies whose prefab (children "f05" and "PelvisRoot") a test builds; T_lips are materials (mat/<ResourceId>).
+-- T_top items are the pet's body: GLAniController keeps the children "f05" and "PelvisRoot" of its prefab; T_lips are materials (mat/<ResourceId>).
 CREATE TABLE b_Item (ItemId TEXT NOT NULL, ItemTypeId TEXT NOT NULL, ItemNameSID TEXT NOT NULL, ItemAboutSID TEXT NOT NULL,
 	ResourceId TEXT NOT NULL, ExpAcceloratorPoint INTEGER NOT NULL, UnlockLevel INTEGER NOT NULL, UnlockCoins INTEGER NOT NULL,
 	UnlockDiamonds INTEGER NOT NULL, UpgradeSeconds INTEGER NOT NULL, Flag INTEGER NOT NULL, LowItemIdList TEXT NOT NULL,
