@@ -8,8 +8,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 6: put the pet to bed (light switch, sleep refill) and clean her.
-	public class Issue6_SleepAndCleanTests : GameTest
+	// Putting the pet to bed (light switch, sleep refill) and cleaning her.
+	public class SleepAndCleanTests : GameTest
 	{
 		static readonly string[] SleepClips = { "liedown_05", "liedown_01" }, WakeClips = { "liedown_04", "liedown_00" };
 

@@ -15,7 +15,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class Issue13_LanguageAndDebugTests : GameTest
+	public class LanguageAndDebugTests : GameTest
 	{
 		// Languages are static for the whole run: every test leaves English behind.
 		public override void Dispose()

@@ -9,7 +9,7 @@ using Zone = TopProgress.TopProgressState;
 
 namespace Game.Tests
 {
-	public class Issue10_DanceTests : GameTest
+	public class DanceTests : GameTest
 	{
 		// Dance_Scene's objects, wired as the scene wires them.
 		sealed class Scene

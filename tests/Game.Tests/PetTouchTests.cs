@@ -7,12 +7,12 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class Issue8_PetTouchTests : GameTest
+	public class PetTouchTests : GameTest
 	{
 		static readonly string[] Needs = { "S_sleep", "S_hunger", "S_happy", "S_clean", "S_beauty" };
 		readonly float[] saved;
 
-		public Issue8_PetTouchTests()
+		public PetTouchTests()
 		{
 			DALPetExp.Load();
 			saved = Needs.Select(id => DALPetStatus.GetObjById(id).GetValue()).ToArray();
@@ -119,7 +119,7 @@ namespace Game.Tests
 			return (menu, up3);
 		}
 
-		// Job 1
+		// Touching her: head taps, their reactions and events
 		[Fact]
 		public void TouchingHerHeadPlaysAReactionAndAppliesItsEvent()
 		{
@@ -278,7 +278,7 @@ namespace Game.Tests
 			Assert.True(Value("S_happy") <= happy);
 		}
 
-		// Job 2
+		// Her moods: what she idles in when nothing plays
 		[Theory]
 		[InlineData(80, 80, 80, "idle_0", "v_idle_0")]
 		[InlineData(10, 80, 80, "wanteat_0", null)]
@@ -315,7 +315,7 @@ namespace Game.Tests
 			Assert.StartsWith(clip, Clip(pet));
 		}
 
-		// Job 3
+		// Props: a tap plays one of their sounds
 		[Fact]
 		public void TappingAPropPlaysOneOfItsSounds()
 		{
@@ -360,7 +360,7 @@ namespace Game.Tests
 			Assert.Equal(heard, hs.GetComponent<AudioSource>().clip?.name);
 		}
 
-		// Job 4
+		// Walking: a tap on the floor or a sofa
 		[Fact]
 		public void ATapOnTheFloorWalksHerThereAndSheIdlesOnArrival()
 		{
@@ -429,7 +429,7 @@ namespace Game.Tests
 			Assert.False(DALPetInfo.IsMoving());
 		}
 
-		// Job 5
+		// The animation browser
 		[Fact]
 		public void TheBrowserStepsThroughHerAnimationsAndRevealsItsMenus()
 		{
@@ -461,7 +461,7 @@ namespace Game.Tests
 			Assert.Empty(Exceptions);
 		}
 
-		// Job 6
+		// Small timed effects and UI helpers
 		[Fact]
 		public void TimedEffectsFadeCycleGlitterAndExpire()
 		{

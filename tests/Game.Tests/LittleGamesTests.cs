@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-	// Issue 11: the little-games hub, the older hub, the music game, the tile pieces and the cloak room's back button.
-	public class Issue11_LittleGamesTests : GameTest
+	// The little-games hub, the older hub, the music game, the tile pieces and the cloak room's back button.
+	public class LittleGamesTests : GameTest
 	{
 		readonly string[] games = Enumerable.Range(0, 9).Select(i => "LittleGame_" + i).ToArray();
 		LittleGameController ctl;

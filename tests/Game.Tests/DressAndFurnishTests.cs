@@ -12,13 +12,13 @@ using Object = UnityEngine.Object;
 
 namespace Game.Tests
 {
-	public class Issue7_DressAndFurnishTests : GameTest
+	public class DressAndFurnishTests : GameTest
 	{
 		static readonly string[] Types = { "T_top", "T_pants", "T_dress", "T_hair", "T_glasses", "T_lips", "T_furn_sofa", "T_furn_bed", "T_furn_lamp" };
 		static string Iuc => DB.PlatformHelper.PersistenceDataPath() + "/iuc";
 		readonly int savedCoins;
 
-		public Issue7_DressAndFurnishTests()
+		public DressAndFurnishTests()
 		{
 			DALPetExp.Load();
 			savedCoins = DALPetExp.GetCoinCount();

@@ -8,11 +8,11 @@ using Mic = GLMicController.StatusEnum;
 
 namespace Game.Tests
 {
-	public class Issue9_TalkBackTests : GameTest
+	public class TalkBackTests : GameTest
 	{
 		readonly bool useSound = DALPetInfo.UseSound;
 
-		public Issue9_TalkBackTests()
+		public TalkBackTests()
 		{
 			DALPetInfo.UseSound = true;
 			DALPetInfo.SetSleeping(false);
@@ -62,7 +62,7 @@ namespace Game.Tests
 			return d;
 		}
 
-		// Job 1
+		// Talking back: she records what she hears and plays it back
 		[Fact]
 		public void SheRecordsWhatSheHearsAndPlaysItBack()
 		{

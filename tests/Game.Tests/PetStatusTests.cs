@@ -12,8 +12,8 @@ using St = StatusController.EnumStatus;
 
 namespace Game.Tests
 {
-	// Issue 4: status over time, the room HUD, scene navigation, level-up with rewards, coins.
-	public class Issue4_PetStatusTests : GameTest
+	// Status over time, the room HUD, scene navigation, level-up with rewards, coins.
+	public class PetStatusTests : GameTest
 	{
 		static readonly string[] Ids = { "S_sleep", "S_hunger", "S_happy", "S_clean", "S_beauty" };
 		static readonly string PeFile = DB.PlatformHelper.PersistenceDataPath() + "/pe";
@@ -22,7 +22,7 @@ namespace Game.Tests
 		readonly string savedName, savedScene;
 		LitJson.JsonData savedExp;
 
-		public Issue4_PetStatusTests()
+		public PetStatusTests()
 		{
 			// The start's InitController loads every table and save once, before any room runs.
 			Add<InitController>("InitController");

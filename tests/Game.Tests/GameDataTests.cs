@@ -11,7 +11,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class Issue2_DataTests : GameTest
+	public class GameDataTests : GameTest
 	{
 		static string SavePath(string file) { return Path.Combine(Application.persistentDataPath, file); }
 

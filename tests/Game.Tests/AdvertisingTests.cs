@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class Issue12_AdsTests : GameTest
+	public class AdvertisingTests : GameTest
 	{
 		static AndroidADBanner Banner => GoogleMobileAd.Banners.Last();
 

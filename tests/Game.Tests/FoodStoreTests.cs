@@ -5,13 +5,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 5, job 1: the food store's type buttons, the pick-food pages and the food cards.</summary>
-	public class Issue5_BuyFoodTests : GameTest
+	/// <summary>The food store's type buttons, the pick-food pages and the food cards.</summary>
+	public class FoodStoreTests : GameTest
 	{
 		static readonly string[] Types = { "T_food_fruit", "T_food_meal", "T_food_dessert" };
 		readonly int savedCoins;
 
-		public Issue5_BuyFoodTests()
+		public FoodStoreTests()
 		{
 			DALPetExp.Load();
 			savedCoins = DALPetExp.GetCoinCount();

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class Issue9_ArPhotoTests : GameTest
+	public class AugmentedRealityPhotoTests : GameTest
 	{
 		CamerControl cam;
 		PetTouchControl touch;
@@ -61,7 +61,7 @@ namespace Game.Tests
 
 		string Clip() => pet.GetComponent<Animation>().playingClip;
 
-		// Job 2
+		// The photo: taking, saving, sharing and deleting it
 		[Fact]
 		public void ThePhotoIsTakenSavedSharedAndDeleted()
 		{

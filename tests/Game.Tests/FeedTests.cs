@@ -7,13 +7,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 5, job 2: the dining room's food shelf feeds the pet by tap, drag or drop.</summary>
-	public class Issue5_FeedTests : GameTest
+	/// <summary>The dining room's food shelf feeds the pet by tap, drag or drop.</summary>
+	public class FeedTests : GameTest
 	{
 		readonly DALPetStatus hunger = DALPetStatus.GetObjById("S_hunger");
 		readonly float savedHunger;
 
-		public Issue5_FeedTests() { savedHunger = hunger.GetValue(); }
+		public FeedTests() { savedHunger = hunger.GetValue(); }
 
 		public override void Dispose()
 		{
