@@ -153,7 +153,7 @@ public class UIPopupList : MonoBehaviour {
 	}
 }
 
-// Raycast casts a ray from currentCamera (else Camera.main) through the screen point with Physics.Raycast, so it returns the hit a test queued.
+// Raycast casts a ray from currentCamera (else Camera.main) through the screen point with Physics.Raycast, so it returns the hit a test queued (on its layer, see below).
 public class UICamera : MonoBehaviour {
 	public static Camera currentCamera;
 	public static RaycastHit lastHit;
@@ -163,12 +163,14 @@ public class UICamera : MonoBehaviour {
 	protected virtual void OnDestroy() { if (currentCamera != null && currentCamera.gameObject == gameObject) currentCamera = null; }
 
 	// Like NGUI, only a scene with a UICamera has UI to hit: without one nothing is hit and no queued hit is taken.
+	// The UI camera's probe sees only the UI: it takes the queued hit only when its collider is on the layer of the UICamera's own GameObject; a hit on another layer stays queued for the world.
 	public static bool Raycast(Vector3 inPos) {
-		if (FindObjectOfType<UICamera>() == null) { lastHit = new RaycastHit(); return false; }
+		UICamera ui = FindObjectOfType<UICamera>();
+		if (ui == null) { lastHit = new RaycastHit(); return false; }
 		Camera cam = currentCamera != null ? currentCamera : Camera.main;
 		Ray ray = cam != null ? cam.ScreenPointToRay(inPos) : new Ray(inPos, Vector3.forward);
 		RaycastHit hit;
-		if (Physics.Raycast(ray, out hit)) { lastHit = hit; hoveredObject = hit.collider != null ? hit.collider.gameObject : null; return true; }
+		if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << ui.gameObject.layer)) { lastHit = hit; hoveredObject = hit.collider != null ? hit.collider.gameObject : null; return true; }
 		lastHit = new RaycastHit();
 		return false;
 	}

@@ -20,7 +20,7 @@ namespace UnityEngine {
 	public static class Physics {
 		static readonly Queue<RaycastHit> hits = new Queue<RaycastHit>();
 
-		// Stand-in only: the next Raycast call (any overload) returns this hit; with none queued, or the hit farther than its maxDistance (then it stays queued), it returns false.
+		// Stand-in only: the next Raycast call (any overload) returns this hit; with none queued, or the hit farther than its maxDistance or off its layerMask (then it stays queued), it returns false.
 		public static void QueueHit(RaycastHit hit) => hits.Enqueue(hit);
 		public static void QueueHit(Collider collider, Vector3 point) => hits.Enqueue(new RaycastHit { collider = collider, point = point });
 		public static int QueuedHits => hits.Count;
@@ -32,7 +32,7 @@ namespace UnityEngine {
 			return true;
 		}
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return (hits.Count == 0 || hits.Peek().distance <= maxDistance) && Raycast(ray, out hitInfo); }
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) => Raycast(ray, out hitInfo, maxDistance);
+		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return (hits.Count == 0 || (hits.Peek().collider != null && (layerMask & 1 << hits.Peek().collider.gameObject.layer) != 0)) && Raycast(ray, out hitInfo, maxDistance); }
 		public static bool Raycast(Ray ray, float maxDistance) => Raycast(ray, out _, maxDistance);
 	}
 }

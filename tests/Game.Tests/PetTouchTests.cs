@@ -31,10 +31,14 @@ namespace Game.Tests
 		static void Set(string id, float v) => DALPetStatus.GetObjById(id).DebugSetNormalizedValue(v / 100f);
 		static float Value(string id) => DALPetStatus.GetObjById(id).GetValue();
 
+		// NGUI's UI layer: the room's HUD camera and its widgets are on it.
+		const int UiLayer = 5;
+
 		static Camera Room(string scene)
 		{
 			SceneManager.LoadScene(scene);
 			Step();
+			new GameObject("UI Root") { layer = UiLayer }.AddComponent<Camera>().gameObject.AddComponent<UICamera>();
 			var cam = new GameObject("Main Camera") { tag = "MainCamera" };
 			cam.transform.position = new Vector3(0, 1, -10);
 			return cam.AddComponent<Camera>();
@@ -382,6 +386,14 @@ namespace Game.Tests
 			Assert.StartsWith("idle_0", Clip(gm));
 			Assert.True(gm.GetComponent<NavMeshAgent>().isStopped);
 			Assert.True(Vector3.Distance(cam.transform.position, Vector3.zero) < Vector3.Distance(new Vector3(0, 1, -10), Vector3.zero));
+
+			// A tap on a HUD widget is the UI's: she stays.
+			var widget = Thing("Button");
+			widget.gameObject.layer = UiLayer;
+			Touch(TouchPhase.Began, new Vector2(100, 100));
+			Touch(TouchPhase.Ended, new Vector2(100, 100), widget);
+			Assert.Same(widget, UICamera.lastHit.collider);
+			Assert.False(DALPetInfo.IsMoving());
 			Assert.Empty(Exceptions);
 		}
 
