@@ -243,6 +243,7 @@ public class ChangeClothUI : MonoBehaviour
         {
             BuyClothButton.gameObject.SetActive(false);
             IfUseElement.SetActive(true);
+            UnlockElement.SetActive(false);
         }
         if (currentItem.IsActive())
         {

@@ -391,6 +391,7 @@ public class ChangeHeadPartUI : MonoBehaviour
         {
             BuyClothButton.gameObject.SetActive(false);
             IfUseElement.SetActive(true);
+            UnlockElement.SetActive(false);
         }
 
         if (currentItem.IsActive())

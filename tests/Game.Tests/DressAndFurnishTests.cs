@@ -226,6 +226,11 @@ namespace Game.Tests
 			Assert.Equal((false, 0.25f), (Item("top_02").IsActive(), Slider(ui.IfUseElement)));
 			ui.Click_Active();
 			Assert.True(Item("top_02").IsActive());
+			// From the level-locked top_03 back to the bought top_02: its lock goes.
+			ui.CLick_Right();
+			Assert.Equal(("top_03", true), (ui.Top.LoadedItemId, ui.UnlockElement.activeSelf));
+			ui.CLick_Left();
+			Assert.Equal(("top_02", false), (ui.Top.LoadedItemId, ui.UnlockElement.activeSelf));
 			EngineLoop.RegisterScene("LivingRoom_Scene", () => { Pet(); Add<ChangeClothEffect>("ChangeClothEffect"); });
 			SceneManager.LoadScene("LivingRoom_Scene");
 			Step(2);
@@ -250,6 +255,11 @@ namespace Game.Tests
 			ui.Click_Buy();
 			Assert.Equal(coins - 80, DALPetExp.GetCoinCount());
 			Assert.True(Item("hair_02").IsActive() && Item("dress_01").IsActive());
+			// From the level-locked hair_03 back to the bought hair_02: its lock goes.
+			ui.CLick_Right();
+			Assert.Equal(("hair_03", true), (ui.currentLoader.LoadedItemId, ui.UnlockElement.activeSelf));
+			ui.CLick_Left();
+			Assert.Equal(("hair_02", false), (ui.currentLoader.LoadedItemId, ui.UnlockElement.activeSelf));
 			Click(ui.Btns[1].gameObject);
 			Assert.Equal("dress_none", ui.Dress.LoadedItemId);
 			ui.CLick_Right();
