@@ -20,9 +20,8 @@ public class InvGameItem {
 	public Quality quality;
 	public int itemLevel = 1;
 
-	public InvGameItem(int id, InvBaseItem baseItem) { this.id = id; this.baseItem = baseItem; }
+	public InvGameItem(int id, InvBaseItem baseItem) { this.baseItem = baseItem; }
 
-	public int id { get; }
 	public InvBaseItem baseItem { get; }
 	public string name { get { return baseItem.name + " (" + quality + ")"; } }
 }
