@@ -145,12 +145,12 @@ namespace DAL
 			
 			// This loads DALPetItem, whose GetItemType resolves through this class's dictionary,
 			// so that dictionary must already be filled. An item with an unknown ItemTypeId gives
-			// a null category here.
+			// a null category here and is left out of every category.
 			List<DALPetItem> allItemList = DALPetItem.AllList();
 			foreach( DALPetItem i in allItemList )
 			{
 				DALItemType t = i.GetItemType();
-				t.m_itemList.Add( i );
+				if ( t != null ) { t.m_itemList.Add( i ); }
 			}
         }
 

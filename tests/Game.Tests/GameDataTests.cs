@@ -274,6 +274,23 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void AnItemOfAnUnknownTypeIsLeftOutAndTheOthersFindTheirCategories()
+		{
+			var stray = new DALPetItem { ItemId = "stray", ItemTypeId = "T_none" };
+			DALPetItem.AllList().Insert(0, stray);
+			try
+			{
+				DALItemType.ReLoad();
+				Assert.Equal(new[] { "F_apple", "F_banana" }, DALItemType.GetObjById("T_food_fruit").GetItemList().Select(i => i.ItemId));
+			}
+			finally
+			{
+				DALPetItem.AllList().Remove(stray);
+				DALItemType.ReLoad();
+			}
+		}
+
 		[Theory]
 		[InlineData("top_03", 1, false, "top_05")]
 		[InlineData("top_05", -1, false, "top_03")]
