@@ -105,7 +105,8 @@ namespace DAL
 		
 		private static void UnloadResource(Object obj)
 		{
-			if(obj!=null)
+			// A prefab (GameObject) cannot be unloaded on its own; it is only dropped from the cache.
+			if(obj!=null && !(obj is GameObject))
 			{
 				Resources.UnloadAsset(obj);
 			}

@@ -78,6 +78,7 @@ namespace UnityEngine {
 				.Select(p => Load(p, systemTypeInstance)).Where(o => o != null).ToArray();
 		}
 		public static void UnloadAsset(Object assetToUnload) {
+			if (assetToUnload is GameObject || assetToUnload is Component) throw new ArgumentException("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles");
 			foreach (var k in cache.Where(p => ReferenceEquals(p.Value, assetToUnload)).Select(p => p.Key).ToList()) cache.Remove(k);
 		}
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation().Done();

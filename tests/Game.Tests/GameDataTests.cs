@@ -291,6 +291,18 @@ namespace Game.Tests
 			}
 		}
 
+		[Fact]
+		public void CachedPrefabsAreFreedOneByOneAndAllAtOnce()
+		{
+			Assert.NotNull(ResourceMgr.GetResourceById("pet/girl_01"));
+			int cached = ResourceMgr.LoadedResourcesCount();
+			ResourceMgr.FreeResourceById("pet/girl_01");
+			Assert.Equal(cached - 1, ResourceMgr.LoadedResourcesCount());
+			ResourceMgr.GetResourceById("pet/girl_01");
+			ResourceMgr.FreeAllResources();
+			Assert.Equal(0, ResourceMgr.LoadedResourcesCount());
+		}
+
 		[Theory]
 		[InlineData("top_03", 1, false, "top_05")]
 		[InlineData("top_05", -1, false, "top_03")]
