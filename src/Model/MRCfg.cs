@@ -61,7 +61,7 @@ namespace Model
 			catch (Exception ex)
 			{
 				GLConsole.Log(ex);
-				return;
+				throw;
 			}
 		}
 	}

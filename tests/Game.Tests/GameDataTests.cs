@@ -197,6 +197,16 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnUnreadableConfigPricesDoubleCoinsOutOfReach()
+		{
+			var db = ModelGlobalHelper.BaseDB;
+			ModelGlobalHelper.BaseDB = new SqliteDatabase("missing.db", true);
+			try { Assert.Equal(int.MaxValue / 2, MRCfg.DiamondsForDoubleCoin()); }
+			finally { ModelGlobalHelper.BaseDB = db; }
+			Assert.Equal(50, MRCfg.DiamondsForDoubleCoin());
+		}
+
+		[Fact]
 		public void StatusClampsAndOnlyGainsGrantExperience()
 		{
 			using var saves = new Saves();
