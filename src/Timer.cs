@@ -12,6 +12,11 @@ public class Timer
     List<TimerData> Timers;
 
     /// <summary>
+    /// Whether the last timer is still running
+    /// </summary>
+    bool running;
+
+    /// <summary>
     /// Constructs a new instance of Timer
     /// </summary>
     public Timer()
@@ -34,6 +39,7 @@ public class Timer
         timer.Time = Time.realtimeSinceStartup;
         timer.Name = name;
         Timers.Add(timer);
+        running = true;
     }
 
     /// <summary>
@@ -41,8 +47,9 @@ public class Timer
     /// </summary>
     public void StopTimer()
     {
-        // Stopping with no timers does nothing.
-        if (Timers.Count == 0) return;
+        // Stopping with no timer running does nothing.
+        if (Timers.Count == 0 || !running) return;
+        running = false;
         TimerData last = Timers[Timers.Count - 1];
         // While running, Time holds the start moment; after stopping it holds the elapsed seconds.
         last.Time = Time.realtimeSinceStartup - last.Time;

@@ -415,6 +415,18 @@ namespace Game.Tests
 			Assert.Equal(0f, timer.GetTime("none"));
 		}
 
+		[Fact]
+		public void TimerStartedAfterAStopKeepsTheTimeTaken()
+		{
+			var timer = new Timer();
+			timer.StartTimer("load");
+			Step(1, 1f);
+			timer.StopTimer();
+			Step(1, 2f);
+			timer.StartTimer("play");
+			Assert.Equal(1f, timer.GetTime("load"), 3);
+		}
+
 		// ---- 5. Inventory example ----
 
 		static InvDatabase Database()
