@@ -54,8 +54,6 @@ public class UpgradingMessage : MonoBehaviour
 
     void Init()
     {
-        SceneName = SceneManager.GetActiveScene().name;
-
         // A second instance found in a newly loaded scene removes only this component, so the kept
         // one stays the only one.
         if (singleton != this)
@@ -97,9 +95,9 @@ public class UpgradingMessage : MonoBehaviour
 
         if (EffectCanShow)
         {
-            // Throws if no object with this name exists in the scene, because GetComponent is
-            // called on the Find result without a null check.
-            UpgradeEffect = GameObject.Find("shengjitexiao").GetComponent<ParticleSystem>();
+            // No effect plays when no object with this name exists in the scene.
+            GameObject effect = GameObject.Find("shengjitexiao");
+            UpgradeEffect = effect != null ? effect.GetComponent<ParticleSystem>() : null;
             if (UpgradeEffect != null)
             {
                 print(UpgradeEffect);
@@ -140,8 +138,8 @@ public class UpgradingMessage : MonoBehaviour
             StartTime = NowTime;
         }
 
-        // After a scene change the loader list is rebuilt, because the loaders of the previous
-        // scene were destroyed with it.
+        // On the first frame and after a scene change the loader list is rebuilt, because the
+        // loaders of the previous scene were destroyed with it.
         if (SceneName != SceneManager.GetActiveScene().name)
         {
             SceneName = SceneManager.GetActiveScene().name;

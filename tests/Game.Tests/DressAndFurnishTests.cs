@@ -344,6 +344,25 @@ namespace Game.Tests
 			Assert.Empty(Exceptions);
 		}
 
+		[Fact]
+		public void AnUpgradeDueInTheRoomWhereTheKeepersStartSwitchesTheFurnitureOnWithNoEffectThere()
+		{
+			Item("lamp_03").Buy();
+			var save = new LitJson.JsonData();
+			save["lastTime"] = DateTime.Now.AddSeconds(-100).ToString("yyyy-MM-dd HH:mm:ss");
+			save["upgradeTime"] = new LitJson.JsonData();
+			save["upgradeTime"]["lamp_03"] = 10;
+			DB.DBJsonStorage.SaveConfig(Iuc, save);
+			NewRun(typeof(ItemUpgradeController), typeof(UpgradingMessage));
+			ActivedItemPrefabLoader lamp = null;
+			EngineLoop.RegisterScene("LivingRoom_Scene", () => { new GameObject("Keepers", typeof(ItemUpgradeController), typeof(UpgradingMessage)); lamp = Loader("T_furn_lamp"); });
+			SceneManager.LoadScene("LivingRoom_Scene");
+			Step(30);
+			Assert.True(Item("lamp_03").IsActive());
+			Assert.Equal("lamp_03", lamp.LoadedItemId);
+			Assert.Empty(Exceptions);
+		}
+
 		[Theory]
 		[InlineData("cloth", "top_03", 2)]
 		[InlineData("head", "hair_03", 2)]
