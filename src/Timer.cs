@@ -97,8 +97,8 @@ public class Timer
     public float GetTotalTime()
     {
         float time = 0f;
-        // A timer still running adds its start moment rather than a duration.
-        for (int i = 0; i < Timers.Count; i++) time += Timers[i].Time;
+        // A timer still running adds the time since its start moment.
+        for (int i = 0; i < Timers.Count; i++) time += running && i == Timers.Count - 1 ? Time.realtimeSinceStartup - Timers[i].Time : Timers[i].Time;
         return time;
     }
 }
