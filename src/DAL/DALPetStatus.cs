@@ -321,7 +321,7 @@ namespace DAL
 			{
 				if(isSleeping && status.StatusID==S_sleep)
 				{
-					if(status.AddValue(status.IncreaseRatio*minutes*DALPetInfo.DebugGameExpFactor)!=0)
+					if(status.AddValue(status.IncreaseRatio*minutes*DALPetInfo.DebugGameTimeFactor)!=0)
 						hasUpdated=true;
 				}else
 				{

@@ -244,7 +244,7 @@ namespace Game.Tests
 			float t = DALPetInfo.DebugGameTimeFactor;
 			foreach (var kv in decay)
 			{
-				float expected = asleep && kv.Key == "S_sleep" ? 50 + 5 * 10 * DALPetInfo.DebugGameExpFactor : 50 - kv.Value * 10 * t;
+				float expected = asleep && kv.Key == "S_sleep" ? 50 + 5 * 10 * t : 50 - kv.Value * 10 * t;
 				Assert.Equal(expected, DALPetStatus.GetObjById(kv.Key).GetValue(), 3);
 			}
 		}
