@@ -67,8 +67,9 @@ public class Timer
     {
         for (int i = 0; i < Timers.Count; i++)
         {
-            // With duplicate names only the first match counts; an unknown name gives 0.
-            if (Timers[i].Name == name) return Timers[i].Time;
+            // With duplicate names only the first match counts; an unknown name gives 0. A timer
+            // still running gives the time since its start moment.
+            if (Timers[i].Name == name) return running && i == Timers.Count - 1 ? Time.realtimeSinceStartup - Timers[i].Time : Timers[i].Time;
         }
         return 0f;
     }
