@@ -76,12 +76,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ToggleLanguageReschedulesItselfEveryThreeSeconds()
+		public void ToggleLanguageMovesToTheNextLanguageEveryThreeSeconds()
 		{
 			var toggle = Add<ToggleLanguage>("Toggle");
 			Step();
 			Assert.True(toggle.IsInvoking("test"));
 			Step(2, 3f);
+			Assert.Equal("Spanish", LocalizationManager.CurrentLanguage);
 			Assert.True(toggle.IsInvoking("test"));
 			Assert.Empty(Exceptions);
 		}

@@ -12,8 +12,8 @@ namespace I2.Loc
 		}
 		
 		/// <summary>
-		/// Reschedules itself every 3 seconds. The index wraps to 0 after the last language, and an
-		/// unknown current language also gives 0.
+		/// Sets the next language and reschedules itself every 3 seconds. The index wraps to 0 after
+		/// the last language, and an unknown current language also gives 0.
 		/// </summary>
 		void test()
 		{
@@ -22,6 +22,7 @@ namespace I2.Loc
 			
 			if (i<0) 	i=0;
 			else 		i = (i+1)%AllLanguages.Count;
+			LocalizationManager.CurrentLanguage = AllLanguages[i];
 			
 			Invoke("test", 3);
 		}
