@@ -72,7 +72,7 @@ public class EatFoodUIController_DiningRoom : MonoBehaviour {
 			GameObject NoFood = (GameObject) Instantiate(NoFoodUI);
 			NoFood.transform.parent = this.transform;
 			NoFood.transform.localPosition = new Vector3(0,0,80);
-			NoFood.transform.localRotation = new Quaternion(0,0,0,0);
+			NoFood.transform.localRotation = Quaternion.identity;
 			NoFood.transform.localScale = new Vector3(1,1,1);
 			this.GetComponent<UIGrid>().pivot = UIWidget.Pivot.Center;
 			this.transform.localPosition = ItemPosition;
@@ -114,7 +114,7 @@ public class EatFoodUIController_DiningRoom : MonoBehaviour {
 			GameObject modlePrefab= (GameObject)Instantiate(FoodUI);
 			modlePrefab.transform.parent = this.transform;
 			modlePrefab.transform.localPosition = ItemPosition;
-			modlePrefab.transform.localRotation = new Quaternion(0,0,0,0);
+			modlePrefab.transform.localRotation = Quaternion.identity;
 			modlePrefab.transform.localScale = new Vector3(1,1,1);
 			string itemResId = DAL.DALPetItem.GetObjById(item_type.Key).GetResourceId();
 			modlePrefab.transform.GetComponentInChildren<FoodSpriteButton_DiningRoom>().ItemId = item_type.Key;

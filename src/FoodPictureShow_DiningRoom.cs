@@ -37,7 +37,7 @@ public class FoodPictureShow_DiningRoom : MonoBehaviour {
         GameObject modle_object = (GameObject)Instantiate(FoodUI);
         modle_object.transform.parent = FoodUIGrid.transform;
         modle_object.transform.localPosition = new Vector3(0, 0, 0);
-        modle_object.transform.localRotation = new Quaternion(0,0,0,0);
+        modle_object.transform.localRotation = Quaternion.identity;
         modle_object.transform.localScale = new Vector3(1, 1, 1);
         GameObject FoodItemInImage = modle_object.transform.Find("Control - Colored Button").gameObject;
         try
