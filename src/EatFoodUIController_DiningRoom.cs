@@ -104,11 +104,10 @@ public class EatFoodUIController_DiningRoom : MonoBehaviour {
 		
 		foreach (KeyValuePair<string,int> item_type in BoughtFoodsDictionary)
 		{
-			// Stops at the first food whose item already exists, so a rebuild adds no duplicates
-			// but also skips any later new ids in the map.
+			// Skips a food whose item already exists, so a rebuild adds no duplicates.
 			if (this.transform.Find(item_type.Key) != null)
 			{
-				break;
+				continue;
 			}
 			
 			GameObject modlePrefab= (GameObject)Instantiate(FoodUI);
