@@ -27,6 +27,7 @@ public class ActivedItemMaterialLoader:ActivedItemPrefabLoader {
 
 	private void Load(string resoureId)
 	{
+		Free();
 		this.LoadedResouceId = resoureId;
 		LoadedMaterial = ResourceMgr.GetMaterialById(resoureId);
 		// The renderer needs the whole array reassigned; changing one entry of the returned array
