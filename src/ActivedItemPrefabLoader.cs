@@ -268,7 +268,7 @@ public class ActivedItemPrefabLoader : MonoBehaviour {
 	public void Test_LoadByResourceId(string resourceid)
 	{
 		// Logs a warning only and goes on, so a prefab is spawned even on a material loader.
-		if(this.GetType() != typeof(ActivedItemMaterialLoader)) {
+		if(this.GetType() == typeof(ActivedItemMaterialLoader)) {
 			Debug.LogWarning("type error : "+this.GetType());
 		}
 
