@@ -72,7 +72,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleClean());
+			StopCoroutine("HidPanleClean");
+			StartCoroutine("HidPanleClean");
 			// The other popups are hidden after this one starts, so only one stays visible.
 			CheckObjVisible(_panel_obj_calen);
 		}
@@ -137,7 +138,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleBeau());
+			StopCoroutine("HidPanleBeau");
+			StartCoroutine("HidPanleBeau");
 			CheckObjVisible(_panel_obj_beau);
 		}
 	}
@@ -197,7 +199,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleSleep());
+			StopCoroutine("HidPanleSleep");
+			StartCoroutine("HidPanleSleep");
 			CheckObjVisible(_panel_obj_sleep);
 		}
 	}
@@ -257,7 +260,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleEat());
+			StopCoroutine("HidPanleEat");
+			StartCoroutine("HidPanleEat");
 			CheckObjVisible(_panel_obj_eat);
 		}
 	}
