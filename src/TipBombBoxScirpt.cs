@@ -68,6 +68,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_calen!=null)
 		{
 			_panel_obj_calen.SetActive(true);
+			_panel_obj_calen.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_calen.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_calen.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
@@ -134,6 +136,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_beau!=null)
 		{
 			_panel_obj_beau.SetActive(true);
+			_panel_obj_beau.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_beau.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_beau.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
@@ -195,6 +199,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_sleep!=null)
 		{
 			_panel_obj_sleep.SetActive(true);
+			_panel_obj_sleep.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_sleep.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_sleep.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
@@ -256,6 +262,8 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_eat!=null)
 		{
 			_panel_obj_eat.SetActive(true);
+			_panel_obj_eat.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_eat.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_eat.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
