@@ -57,13 +57,13 @@ public class Messager : MonoBehaviour
 		else
 		{
 			m_dt += Time.deltaTime;
-			// The font size curve over normalized time m_dv: it rises as m_dv*2 until r, then
-			// falls linearly to 0 at 1. With r=0.4 it peaks at 0.8 of MaxGUIFontSize, e.g.
+			// The font size curve over normalized time m_dv: it rises linearly to 1 (the full
+			// MaxGUIFontSize) at r, then falls linearly to 0 at 1. With r=0.4, e.g.
 			// m_dv=0.7 gives v=0.5.
 			m_dv = Mathf.Clamp01(m_dt / ShowDuration);
 			if (m_dv < r)
 			{
-				v = m_dv * 2.0f;
+				v = m_dv / r;
 			}
 			else
 			{
