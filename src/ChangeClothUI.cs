@@ -206,9 +206,9 @@ public class ChangeClothUI : MonoBehaviour
             i++;
         }
 
-        if (list[i].IsHiddenItem())
+        if (list[i].IsHiddenItem() && dir == 0)
         {
-            i = DALPetItem.FindNextIndex(list, 1, dir, false);
+            i = DALPetItem.FindNextIndex(list, i, 1, false);
         }
 
         int index = DALPetItem.FindNextIndex(list, i, dir, false);

@@ -306,10 +306,11 @@ public class ChangeHeadPartUI : MonoBehaviour
             i++;
         }
 
-        // A hidden item is never shown, so the search starts again from index 1 instead.
-        if (itemlist[i].IsHiddenItem() && itemlist.Count != 0)
+        // A hidden item is never shown, so opening on one shows the next visible item instead;
+        // a step left or right already skips it.
+        if (itemlist[i].IsHiddenItem() && itemlist.Count != 0 && dir == 0)
         {
-            i = DALPetItem.FindNextIndex(itemlist, 1, dir, false);
+            i = DALPetItem.FindNextIndex(itemlist, i, 1, false);
         }
 
         if (Dic.ContainsValue(currentLoader))
