@@ -72,7 +72,7 @@ public class EatFoodUIController_DiningRoom : MonoBehaviour {
 			GameObject NoFood = (GameObject) Instantiate(NoFoodUI);
 			NoFood.transform.parent = this.transform;
 			NoFood.transform.localPosition = new Vector3(0,0,80);
-			NoFood.transform.localRotation = new Quaternion(0,0,0,0);
+			NoFood.transform.localRotation = Quaternion.identity;
 			NoFood.transform.localScale = new Vector3(1,1,1);
 			this.GetComponent<UIGrid>().pivot = UIWidget.Pivot.Center;
 			this.transform.localPosition = ItemPosition;
@@ -104,17 +104,16 @@ public class EatFoodUIController_DiningRoom : MonoBehaviour {
 		
 		foreach (KeyValuePair<string,int> item_type in BoughtFoodsDictionary)
 		{
-			// Stops at the first food whose item already exists, so a rebuild adds no duplicates
-			// but also skips any later new ids in the map.
+			// Skips a food whose item already exists, so a rebuild adds no duplicates.
 			if (this.transform.Find(item_type.Key) != null)
 			{
-				break;
+				continue;
 			}
 			
 			GameObject modlePrefab= (GameObject)Instantiate(FoodUI);
 			modlePrefab.transform.parent = this.transform;
 			modlePrefab.transform.localPosition = ItemPosition;
-			modlePrefab.transform.localRotation = new Quaternion(0,0,0,0);
+			modlePrefab.transform.localRotation = Quaternion.identity;
 			modlePrefab.transform.localScale = new Vector3(1,1,1);
 			string itemResId = DAL.DALPetItem.GetObjById(item_type.Key).GetResourceId();
 			modlePrefab.transform.GetComponentInChildren<FoodSpriteButton_DiningRoom>().ItemId = item_type.Key;

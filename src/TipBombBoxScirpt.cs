@@ -68,11 +68,14 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_calen!=null)
 		{
 			_panel_obj_calen.SetActive(true);
+			_panel_obj_calen.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_calen.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_calen.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleClean());
+			StopCoroutine("HidPanleClean");
+			StartCoroutine("HidPanleClean");
 			// The other popups are hidden after this one starts, so only one stays visible.
 			CheckObjVisible(_panel_obj_calen);
 		}
@@ -133,11 +136,14 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_beau!=null)
 		{
 			_panel_obj_beau.SetActive(true);
+			_panel_obj_beau.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_beau.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_beau.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleBeau());
+			StopCoroutine("HidPanleBeau");
+			StartCoroutine("HidPanleBeau");
 			CheckObjVisible(_panel_obj_beau);
 		}
 	}
@@ -193,11 +199,14 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_sleep!=null)
 		{
 			_panel_obj_sleep.SetActive(true);
+			_panel_obj_sleep.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_sleep.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_sleep.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleSleep());
+			StopCoroutine("HidPanleSleep");
+			StartCoroutine("HidPanleSleep");
 			CheckObjVisible(_panel_obj_sleep);
 		}
 	}
@@ -253,11 +262,14 @@ public class TipBombBoxScirpt : MonoBehaviour {
 		if(_panel_obj_eat!=null)
 		{
 			_panel_obj_eat.SetActive(true);
+			_panel_obj_eat.GetComponent<TweenAlpha>().enabled = false;
+			_panel_obj_eat.GetComponent<UISprite>().alpha = 1f;
 			TweenScale ts = _panel_obj_eat.GetComponent<TweenScale>();
 			ts.enabled = true;
 			ts.ResetToBeginning();
 			ts.PlayForward();
-			StartCoroutine(HidPanleEat());
+			StopCoroutine("HidPanleEat");
+			StartCoroutine("HidPanleEat");
 			CheckObjVisible(_panel_obj_eat);
 		}
 	}
