@@ -35,6 +35,11 @@ public class AdsVedio : MonoBehaviour {
 	}
 	public void Show()
 	{
+		// With no video ready there is nothing to play, so panel1 and the banner stay as they are.
+		if(!Advertisement.IsReady("rewardedVideo"))
+		{
+			return;
+		}
 		if(panel1)
 		{
 			panel1.SetActive(true);

@@ -209,6 +209,11 @@ namespace Game.Tests
 			Assert.Equal(0f, slide.tweenFactor);
 			Step(30);
 			Assert.Equal(amounts[2], messager.CurrentMessage);
+			// The gift is back, but no second video is ready: a tap leaves panel1 and the banner as they are.
+			Tap(gift);
+			Assert.Single(Advertisement.Shown);
+			Assert.False(v.panel1.activeSelf);
+			Assert.True(Banner.IsOnScreen);
 			Assert.Empty(Exceptions);
 		}
 
