@@ -422,18 +422,19 @@ namespace Game.Tests
 		[InlineData("no-descriptor")]
 		[InlineData("no-icon")]
 		[InlineData("../outside")]
+		[InlineData("no-games")]
 		public void FailedOrUnsafeDownloadsShowNoPromo(string broken)
 		{
 			string game = broken == "../outside" ? broken : "a";
 			Fresh("a");
-			string server = Server(1, game);
+			string server = broken == "no-games" ? Server(1) : Server(1, game);
 			if (broken == "no-descriptor") File.Delete(Path.Combine(server, "adsFull.json"));
 			if (broken == "no-icon") File.Delete(Path.Combine(server, "a.png"));
 			var c = Promo(server);
 			c.ShowPromoWindow();
 			Assert.False(c.PromoWindow.activeSelf);
 			Assert.False(CrossPromoController.AdLoaded);
-			Assert.Equal(broken != "no-descriptor", Utils.ConfigFileExists());
+			Assert.Equal(broken != "no-descriptor" && broken != "no-games", Utils.ConfigFileExists());
 			Assert.False(File.Exists(Path.Combine(Data, "..", "outside.png")));
 			Assert.Equal(broken == "../outside", Exceptions.Any(e => e.Contains("inside the data folder")));
 		}

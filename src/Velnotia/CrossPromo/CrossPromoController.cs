@@ -182,12 +182,13 @@ namespace Velnotia.CrossPromo
         IEnumerator HandleResponse(string responseJson)
         {
             var descriptor = ParseResponse(responseJson);
+            // A descriptor that lists no app is never cached, since updateUI needs one to show.
             if (Utils.ConfigFileExists())
             {
-                // Only a strictly higher Version replaces the cache; an equal or lower one keeps
+                // Only a strictly higher Version that lists an app replaces the cache; any other keeps
                 // the current file. This relies on _currentDesc having been loaded from that file
                 // in Awake.
-                if (descriptor.Version > _currentDesc.Version)
+                if (descriptor.Version > _currentDesc.Version && descriptor.AppsCount > 0)
                 {
                     // Old icons are deleted while _currentDesc still lists them, because their
                     // file names come from the old items.
@@ -219,7 +220,7 @@ namespace Velnotia.CrossPromo
                     }
                 }
             }
-            else
+            else if (descriptor.AppsCount > 0)
             {
                 if (LogOn)
                 {
