@@ -378,7 +378,8 @@ namespace Game.Tests
 			Fresh("old", "a");
 			File.WriteAllText(Utils.GetSettingsFilePath(), Descriptor(cached, "old"));
 			File.WriteAllBytes(Path.Combine(Data, "old.png"), Png);
-			PlayerPrefs.SetInt("UpdateAdsFullTime", 0);
+			// A check late last year stored a day of the year past today's.
+			PlayerPrefs.SetInt("UpdateAdsFullTime", DateTime.Now.DayOfYear + 1);
 			var c = Promo(Server(served, "a"));
 			Assert.Equal(replaced, File.ReadAllText(Utils.GetSettingsFilePath()).Contains("pkg.a"));
 			Assert.Equal(!replaced, File.Exists(Path.Combine(Data, "old.png")));

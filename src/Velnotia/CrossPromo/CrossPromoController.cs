@@ -278,7 +278,7 @@ namespace Velnotia.CrossPromo
             if (!forceReplace && !_updatesChecked)
             {
                 // A missing timestamp defaults to today and so never counts as stale.
-                if (PlayerPrefs.GetInt("UpdateAdsFullTime", DateTime.Now.DayOfYear) < DateTime.Now.DayOfYear)
+                if (PlayerPrefs.GetInt("UpdateAdsFullTime", DateTime.Now.DayOfYear) != DateTime.Now.DayOfYear)
                 {
                     checkForUpdates();
                 }
