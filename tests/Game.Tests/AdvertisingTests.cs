@@ -330,7 +330,7 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("FirstShowCross", 0);
 		}
 
-		static CrossPromoController Promo(string server)
+		static CrossPromoController Promo(string server, int steps = 6)
 		{
 			var go = new GameObject("CrossPromo");
 			go.SetActive(false); // the inspector's fields are in place before Awake
@@ -345,7 +345,7 @@ namespace Game.Tests
 			c.OkBtn = Add<Button>("Ok");
 			c.PromoImage = Add<Image>("PromoImage");
 			go.SetActive(true);
-			Step(6);
+			Step(steps);
 			return c;
 		}
 
@@ -380,7 +380,13 @@ namespace Game.Tests
 			File.WriteAllBytes(Path.Combine(Data, "old.png"), Png);
 			// A check late last year stored a day of the year past today's.
 			PlayerPrefs.SetInt("UpdateAdsFullTime", DateTime.Now.DayOfYear + 1);
-			var c = Promo(Server(served, "a"));
+			var c = Promo(Server(served, "a"), 0);
+			// The room opens the window while the check runs, also before a new icon is saved.
+			for (int i = 0; i < 6; i++)
+			{
+				Step();
+				c.ShowPromoWindow();
+			}
 			Assert.Equal(replaced, File.ReadAllText(Utils.GetSettingsFilePath()).Contains("pkg.a"));
 			Assert.Equal(!replaced, File.Exists(Path.Combine(Data, "old.png")));
 			Assert.Equal(replaced, File.Exists(Path.Combine(Data, "a.png")));

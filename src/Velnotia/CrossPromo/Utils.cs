@@ -52,9 +52,13 @@ namespace Velnotia.CrossPromo
             return sprite;
         }
 
+        /// <summary>
+        /// Returns null while the image file is missing, as LoadPNG does.
+        /// </summary>
         public static Sprite GetSprite(string path)
         {
-            return SpriteFromTex2d(LoadPNG(path));
+            Texture2D tex = LoadPNG(path);
+            return tex != null ? SpriteFromTex2d(tex) : null;
         }
 
         public static Sprite GetPromoSprite()
