@@ -108,7 +108,8 @@ public class AdsVedio : MonoBehaviour {
 	{
 		switch (result)
 		{
-		// Only a finished video opens the gift panel. Skipped or failed videos just hide panel1.
+		// Only a finished video opens the gift panel. Skipped or failed videos hide panel1 and
+		// bring the banner back.
 		case ShowResult.Finished:
 			Debug.Log ("The ad was successfully shown.");
 			Show2();
@@ -118,6 +119,7 @@ public class AdsVedio : MonoBehaviour {
 			{
 				panel1.SetActive(false);
 			}
+			AdsControl.instace.ShowBanner();
 			Debug.Log ("The ad was skipped before reaching the end.");
 			break;
 		case ShowResult.Failed:
@@ -125,6 +127,7 @@ public class AdsVedio : MonoBehaviour {
 			{
 				panel1.SetActive(false);
 			}
+			AdsControl.instace.ShowBanner();
 			Debug.LogError ("The ad failed to be shown.");
 			break;
 		}
