@@ -91,6 +91,11 @@ public class AdsVedio : MonoBehaviour {
 	}
 	public void Close2()
 	{
+		// A tap after the pick and the timed close both come here; only the first one closes.
+		if(!panel2.activeSelf)
+		{
+			return;
+		}
 		panel2.SetActive(false);
 		AdsControl.instace.ShowBanner();
 		TouchGift.instace.ResetPosition();
