@@ -50,7 +50,7 @@ public class FullSleepValue:MonoBehaviour
 	
 	public void ButtonFullSleepValue()
 	{
-		if(_obj_ads.activeSelf)
+		if(_obj_ads && _obj_ads.activeSelf)
 		{
 			AdsFullSleep();
 		}
