@@ -58,7 +58,14 @@ namespace Velnotia.CrossPromo
         public static Sprite GetSprite(string path)
         {
             Texture2D tex = LoadPNG(path);
-            return tex != null ? SpriteFromTex2d(tex) : null;
+            if (tex == null)
+            {
+                return null;
+            }
+            // The sprite keeps its own copy, so the loaded texture is freed.
+            Sprite sprite = SpriteFromTex2d(tex);
+            UnityEngine.Object.Destroy(tex);
+            return sprite;
         }
 
         public static Sprite GetPromoSprite()
