@@ -169,6 +169,7 @@ namespace Velnotia.CrossPromo
             {
                 AdShown = false;
                 Debug.LogError("CrossPromo: WWW error: " + www.error);
+                www.Dispose();
                 yield break;
             }
 
@@ -177,6 +178,7 @@ namespace Velnotia.CrossPromo
                 Debug.Log("CrossPromo: Descriptor downloaded");
             }
             yield return StartCoroutine(HandleResponse(www.text));
+            www.Dispose();
         }
 
         IEnumerator HandleResponse(string responseJson)
@@ -398,6 +400,7 @@ namespace Velnotia.CrossPromo
                 File.WriteAllBytes(Utils.GetImagePath(url), www.bytes);
                 yield return true;
             }
+            www.Dispose();
         }
 
 
