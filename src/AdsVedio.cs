@@ -35,6 +35,11 @@ public class AdsVedio : MonoBehaviour {
 	}
 	public void Show()
 	{
+		// With no video ready there is nothing to play, so panel1 and the banner stay as they are.
+		if(!Advertisement.IsReady("rewardedVideo"))
+		{
+			return;
+		}
 		if(panel1)
 		{
 			panel1.SetActive(true);
@@ -86,6 +91,11 @@ public class AdsVedio : MonoBehaviour {
 	}
 	public void Close2()
 	{
+		// A tap after the pick and the timed close both come here; only the first one closes.
+		if(!panel2.activeSelf)
+		{
+			return;
+		}
 		panel2.SetActive(false);
 		AdsControl.instace.ShowBanner();
 		TouchGift.instace.ResetPosition();
@@ -103,7 +113,8 @@ public class AdsVedio : MonoBehaviour {
 	{
 		switch (result)
 		{
-		// Only a finished video opens the gift panel. Skipped or failed videos just hide panel1.
+		// Only a finished video opens the gift panel. Skipped or failed videos hide panel1 and
+		// bring the banner back.
 		case ShowResult.Finished:
 			Debug.Log ("The ad was successfully shown.");
 			Show2();
@@ -113,6 +124,7 @@ public class AdsVedio : MonoBehaviour {
 			{
 				panel1.SetActive(false);
 			}
+			AdsControl.instace.ShowBanner();
 			Debug.Log ("The ad was skipped before reaching the end.");
 			break;
 		case ShowResult.Failed:
@@ -120,6 +132,7 @@ public class AdsVedio : MonoBehaviour {
 			{
 				panel1.SetActive(false);
 			}
+			AdsControl.instace.ShowBanner();
 			Debug.LogError ("The ad failed to be shown.");
 			break;
 		}

@@ -209,6 +209,11 @@ namespace Game.Tests
 			Assert.Equal(0f, slide.tweenFactor);
 			Step(30);
 			Assert.Equal(amounts[2], messager.CurrentMessage);
+			// The gift is back, but no second video is ready: a tap leaves panel1 and the banner as they are.
+			Tap(gift);
+			Assert.Single(Advertisement.Shown);
+			Assert.False(v.panel1.activeSelf);
+			Assert.True(Banner.IsOnScreen);
 			Assert.Empty(Exceptions);
 		}
 
@@ -325,7 +330,7 @@ namespace Game.Tests
 			PlayerPrefs.SetInt("FirstShowCross", 0);
 		}
 
-		static CrossPromoController Promo(string server)
+		static CrossPromoController Promo(string server, int steps = 6)
 		{
 			var go = new GameObject("CrossPromo");
 			go.SetActive(false); // the inspector's fields are in place before Awake
@@ -340,7 +345,7 @@ namespace Game.Tests
 			c.OkBtn = Add<Button>("Ok");
 			c.PromoImage = Add<Image>("PromoImage");
 			go.SetActive(true);
-			Step(6);
+			Step(steps);
 			return c;
 		}
 
@@ -373,8 +378,15 @@ namespace Game.Tests
 			Fresh("old", "a");
 			File.WriteAllText(Utils.GetSettingsFilePath(), Descriptor(cached, "old"));
 			File.WriteAllBytes(Path.Combine(Data, "old.png"), Png);
-			PlayerPrefs.SetInt("UpdateAdsFullTime", 0);
-			var c = Promo(Server(served, "a"));
+			// A check late last year stored a day of the year past today's.
+			PlayerPrefs.SetInt("UpdateAdsFullTime", DateTime.Now.DayOfYear + 1);
+			var c = Promo(Server(served, "a"), 0);
+			// The room opens the window while the check runs, also before a new icon is saved.
+			for (int i = 0; i < 6; i++)
+			{
+				Step();
+				c.ShowPromoWindow();
+			}
 			Assert.Equal(replaced, File.ReadAllText(Utils.GetSettingsFilePath()).Contains("pkg.a"));
 			Assert.Equal(!replaced, File.Exists(Path.Combine(Data, "old.png")));
 			Assert.Equal(replaced, File.Exists(Path.Combine(Data, "a.png")));
@@ -417,18 +429,19 @@ namespace Game.Tests
 		[InlineData("no-descriptor")]
 		[InlineData("no-icon")]
 		[InlineData("../outside")]
+		[InlineData("no-games")]
 		public void FailedOrUnsafeDownloadsShowNoPromo(string broken)
 		{
 			string game = broken == "../outside" ? broken : "a";
 			Fresh("a");
-			string server = Server(1, game);
+			string server = broken == "no-games" ? Server(1) : Server(1, game);
 			if (broken == "no-descriptor") File.Delete(Path.Combine(server, "adsFull.json"));
 			if (broken == "no-icon") File.Delete(Path.Combine(server, "a.png"));
 			var c = Promo(server);
 			c.ShowPromoWindow();
 			Assert.False(c.PromoWindow.activeSelf);
 			Assert.False(CrossPromoController.AdLoaded);
-			Assert.Equal(broken != "no-descriptor", Utils.ConfigFileExists());
+			Assert.Equal(broken != "no-descriptor" && broken != "no-games", Utils.ConfigFileExists());
 			Assert.False(File.Exists(Path.Combine(Data, "..", "outside.png")));
 			Assert.Equal(broken == "../outside", Exceptions.Any(e => e.Contains("inside the data folder")));
 		}

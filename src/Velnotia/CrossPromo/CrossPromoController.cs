@@ -169,6 +169,7 @@ namespace Velnotia.CrossPromo
             {
                 AdShown = false;
                 Debug.LogError("CrossPromo: WWW error: " + www.error);
+                www.Dispose();
                 yield break;
             }
 
@@ -177,17 +178,19 @@ namespace Velnotia.CrossPromo
                 Debug.Log("CrossPromo: Descriptor downloaded");
             }
             yield return StartCoroutine(HandleResponse(www.text));
+            www.Dispose();
         }
 
         IEnumerator HandleResponse(string responseJson)
         {
             var descriptor = ParseResponse(responseJson);
+            // A descriptor that lists no app is never cached, since updateUI needs one to show.
             if (Utils.ConfigFileExists())
             {
-                // Only a strictly higher Version replaces the cache; an equal or lower one keeps
+                // Only a strictly higher Version that lists an app replaces the cache; any other keeps
                 // the current file. This relies on _currentDesc having been loaded from that file
                 // in Awake.
-                if (descriptor.Version > _currentDesc.Version)
+                if (descriptor.Version > _currentDesc.Version && descriptor.AppsCount > 0)
                 {
                     // Old icons are deleted while _currentDesc still lists them, because their
                     // file names come from the old items.
@@ -219,7 +222,7 @@ namespace Velnotia.CrossPromo
                     }
                 }
             }
-            else
+            else if (descriptor.AppsCount > 0)
             {
                 if (LogOn)
                 {
@@ -277,7 +280,7 @@ namespace Velnotia.CrossPromo
             if (!forceReplace && !_updatesChecked)
             {
                 // A missing timestamp defaults to today and so never counts as stale.
-                if (PlayerPrefs.GetInt("UpdateAdsFullTime", DateTime.Now.DayOfYear) < DateTime.Now.DayOfYear)
+                if (PlayerPrefs.GetInt("UpdateAdsFullTime", DateTime.Now.DayOfYear) != DateTime.Now.DayOfYear)
                 {
                     checkForUpdates();
                 }
@@ -397,6 +400,7 @@ namespace Velnotia.CrossPromo
                 File.WriteAllBytes(Utils.GetImagePath(url), www.bytes);
                 yield return true;
             }
+            www.Dispose();
         }
 
 

@@ -52,9 +52,20 @@ namespace Velnotia.CrossPromo
             return sprite;
         }
 
+        /// <summary>
+        /// Returns null while the image file is missing, as LoadPNG does.
+        /// </summary>
         public static Sprite GetSprite(string path)
         {
-            return SpriteFromTex2d(LoadPNG(path));
+            Texture2D tex = LoadPNG(path);
+            if (tex == null)
+            {
+                return null;
+            }
+            // The sprite keeps its own copy, so the loaded texture is freed.
+            Sprite sprite = SpriteFromTex2d(tex);
+            UnityEngine.Object.Destroy(tex);
+            return sprite;
         }
 
         public static Sprite GetPromoSprite()
