@@ -355,7 +355,7 @@ public class GLAniController : MonoBehaviour
 
     /// <summary>
     /// Returns the name it played, or null for an empty list. In the bedroom the clip index is
-    /// _current_bedscene_tag, so the names list must be at least that long.
+    /// _current_bedscene_tag, wrapped to the length of the names list.
     /// </summary>
     private string PlayRandom(string[] names, string[] audioNames)
     {
@@ -365,7 +365,7 @@ public class GLAniController : MonoBehaviour
         string clipName = names[index1];
         if (SceneManager.GetActiveScene().name == "BedRoom_Scene")
         {
-            index1 = this._current_bedscene_tag;
+            index1 = this._current_bedscene_tag % names.Length;
         }
         else
         {

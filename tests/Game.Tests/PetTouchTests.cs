@@ -235,6 +235,21 @@ namespace Game.Tests
 			Assert.Empty(Exceptions);
 		}
 
+		[Fact]
+		public void InHerSecondBedAOneClipReactionPlaysThatClip()
+		{
+			Room("BedRoom_Scene");
+			var pet = Pet();
+			int seed = 0;
+			do { Random.InitState(++seed); } while (Random.Range(0, 2) != 1);
+			Random.InitState(seed);
+			Step();
+			pet.MStartIdleContinueClick();
+			Assert.Equal("damage_25", Clip(pet));
+			pet.ToSleep();
+			Assert.Equal("liedown_01", Clip(pet));
+		}
+
 		// The want-eat / want-sleep rule shared by the touch spots, the animation browser and the walk.
 		[Theory]
 		[InlineData("eat", "touch")]
