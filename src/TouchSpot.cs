@@ -79,11 +79,10 @@ public class TouchSpot : MonoBehaviour
             TouchSpotJSON ts = s_dict[key];
             CLickEventStr = ts.ce;
             TouchEventStr = ts.te;
-            AnimationsForClick = ts.ac;
+            AnimationsForClick = ts.ac ?? new string[0];
             SoundsForClick = ts.sc;
             AnimationsForTouch = ts.at;
-            // Missing arrays in the json become null, which breaks the Length checks in the click
-            // methods.
+            // The other arrays, when missing in the json, become null; no Length check reads them.
             SoundsForTouch = ts.st;
             return true;
         }

@@ -66,7 +66,7 @@ public class TouchSpotFace : MonoBehaviour {
 			TouchSpotJSON ts = s_dict[key];
 			this.CLickEventStr = ts.ce;
 			this.TouchEventStr = ts.te;
-			this.AnimationsForClick = ts.ac;
+			this.AnimationsForClick = ts.ac ?? new string[0];
 			this.SoundsForClick = ts.sc;
 			this.AnimationsForTouch = ts.at;
 			this.SoundsForTouch = ts.st;

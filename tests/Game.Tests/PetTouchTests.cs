@@ -148,6 +148,22 @@ namespace Game.Tests
 			Assert.Empty(Exceptions);
 		}
 
+		[Fact]
+		public void ASpotWhoseEntryListsNoClickClipsIgnoresATap()
+		{
+			Room("LivingRoom_Scene");
+			var pet = Pet();
+			Add<GLIptController>("GLIptController");
+			TouchSpot.Init();
+			var table = (System.Collections.IDictionary)typeof(TouchSpot).GetField("s_dict", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			table["HS_hand@LivingRoom_Scene"] = new TouchSpot.TouchSpotJSON { sc = new[] { "v_wave" } };
+			var hand = Spot("HS_hand");
+			Step();
+			Tap(hand);
+			Assert.DoesNotContain("touch_", Clip(pet) ?? "");
+			Assert.Empty(Exceptions);
+		}
+
 		[Theory]
 		[InlineData("sleep")]
 		[InlineData("move")]
