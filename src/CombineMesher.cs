@@ -65,6 +65,8 @@ public class CombineMesher : MonoBehaviour {
       Material material = null;
 
       List<Transform> bones = new List<Transform>();
+      List<BoneWeight> boneWeights = new List<BoneWeight>();
+      List<Matrix4x4> bindposes = new List<Matrix4x4>();
 
       Transform[] all_bones =root.GetComponentsInChildren<Transform>();
 
@@ -113,6 +115,24 @@ public class CombineMesher : MonoBehaviour {
               textureWidth += meshRenderer.GetComponent<Renderer>().material.mainTexture.width;
               textureHeight += meshRenderer.GetComponent<Renderer>().material.mainTexture.height;
           }
+          else
+          {
+              // A child without a texture takes a white patch, so the rects stay one per uv list.
+              textures.Add(Texture2D.whiteTexture);
+          }
+
+          // This mesh's bone indexes are offset past the bones already listed, and its bind poses
+          // follow theirs.
+          foreach (BoneWeight weight in meshRenderer.sharedMesh.boneWeights)
+          {
+              BoneWeight bw = weight;
+              bw.boneIndex0 += bones.Count;
+              bw.boneIndex1 += bones.Count;
+              bw.boneIndex2 += bones.Count;
+              bw.boneIndex3 += bones.Count;
+              boneWeights.Add(bw);
+          }
+          bindposes.AddRange(meshRenderer.sharedMesh.bindposes);
 
 
           foreach (Transform item1 in meshRenderer.bones)
@@ -123,8 +143,6 @@ public class CombineMesher : MonoBehaviour {
                   {
                       continue;
                   }
-                  // Bones are appended per renderer, so bone indexes in later meshes are not
-                  // offset to match this combined list.
                   bones.Add(item2);
                   break;
               }
@@ -149,6 +167,8 @@ public class CombineMesher : MonoBehaviour {
       tempMesh.sharedMesh.CombineMeshes(combineInstances.ToArray(), true, false);
 
       tempMesh.bones = bones.ToArray();
+      tempMesh.sharedMesh.boneWeights = boneWeights.ToArray();
+      tempMesh.sharedMesh.bindposes = bindposes.ToArray();
 
       tempMesh.material = material;
 

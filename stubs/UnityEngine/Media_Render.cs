@@ -139,6 +139,11 @@ namespace UnityEngine {
 		public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
 	}
 
+	public struct BoneWeight {
+		public int boneIndex0, boneIndex1, boneIndex2, boneIndex3;
+		public float weight0, weight1, weight2, weight3;
+	}
+
 	public struct CombineInstance {
 		public Mesh mesh;
 		public int subMeshIndex;
@@ -148,12 +153,16 @@ namespace UnityEngine {
 	public sealed class Mesh : Object {
 		Vector3[] verts = new Vector3[0];
 		Vector2[] uvs = new Vector2[0];
+		BoneWeight[] weights = new BoneWeight[0];
+		Matrix4x4[] poses = new Matrix4x4[0];
 		List<int[]> subs = new List<int[]> { new int[0] };
 
 		public Mesh() { }
 
 		public Vector3[] vertices { get => (Vector3[])verts.Clone(); set => verts = (Vector3[])(value ?? new Vector3[0]).Clone(); }
 		public Vector2[] uv { get => (Vector2[])uvs.Clone(); set => uvs = (Vector2[])(value ?? new Vector2[0]).Clone(); }
+		public BoneWeight[] boneWeights { get => (BoneWeight[])weights.Clone(); set => weights = (BoneWeight[])(value ?? new BoneWeight[0]).Clone(); }
+		public Matrix4x4[] bindposes { get => (Matrix4x4[])poses.Clone(); set => poses = (Matrix4x4[])(value ?? new Matrix4x4[0]).Clone(); }
 		public int vertexCount => verts.Length;
 		public int[] triangles { get => subs.SelectMany(s => s).ToArray(); set => subs = new List<int[]> { (int[])(value ?? new int[0]).Clone() }; }
 

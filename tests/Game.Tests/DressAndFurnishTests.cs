@@ -197,6 +197,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CombineKeepsEachSkinnedPartOnItsOwnBonesAndAtlasPatch()
+		{
+			var root = new GameObject("Girl").transform;
+			foreach (var part in new[] { "a", "b" })
+			{
+				var skin = Go<SkinnedMeshRenderer>(part, root);
+				skin.bones = new[] { Go("bone_" + part, root).transform };
+				skin.sharedMesh = new Mesh { vertices = new Vector3[2], uv = new[] { Vector2.zero, Vector2.one }, boneWeights = new BoneWeight[2], bindposes = new[] { Matrix4x4.identity } };
+				skin.sharedMaterial = M(part);
+			}
+			root.Find("a").GetComponent<Renderer>().sharedMaterial.mainTexture = new Texture2D(8, 4);   // b has none
+			var mesh = Add<CombineMesher>("Combiner").Combine(root).GetComponent<SkinnedMeshRenderer>();
+			Assert.Equal(new[] { "bone_a", "bone_b" }, mesh.sharedMesh.boneWeights.Select(w => mesh.bones[w.boneIndex0].name).Distinct());
+			Assert.Equal(2, mesh.sharedMesh.bindposes.Length);
+			Assert.Equal(new[] { 0f, 8 / 12f, 8 / 12f, 1f }, mesh.sharedMesh.uv.Select(u => u.x));
+		}
+
+		[Fact]
 		public void CloakRoomBrowsesBuysAndWearsTopsAndTheNextRoomPlaysTheChange()
 		{
 			SetLevel(0);
