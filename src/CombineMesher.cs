@@ -109,11 +109,11 @@ public class CombineMesher : MonoBehaviour {
           totalUVLength += meshRenderer.sharedMesh.uv.Length;
 
           //记录贴图信息
-          if (meshRenderer.material.mainTexture != null)
+          if (meshRenderer.sharedMaterial.mainTexture != null)
           {
-              textures.Add(meshRenderer.GetComponent<Renderer>().material.mainTexture as Texture2D);
-              textureWidth += meshRenderer.GetComponent<Renderer>().material.mainTexture.width;
-              textureHeight += meshRenderer.GetComponent<Renderer>().material.mainTexture.height;
+              textures.Add(meshRenderer.GetComponent<Renderer>().sharedMaterial.mainTexture as Texture2D);
+              textureWidth += meshRenderer.GetComponent<Renderer>().sharedMaterial.mainTexture.width;
+              textureHeight += meshRenderer.GetComponent<Renderer>().sharedMaterial.mainTexture.height;
           }
           else
           {
