@@ -148,11 +148,12 @@ public class PetTouchControl : MonoBehaviour {
 
 	void TouchEnd(Vector3 position)
 	{
+		bool clicked = is_move;
 		is_move = false;
 		is_roation = false;
-		// A release within 0.1 pixels of the press counts as a tap on a spot. A spot pressed and
-		// released without moving therefore gets Click twice, once here and once in TouchBegin.
-		if(Vector3.Distance(begin_position,position)<0.1f)
+		// A release within 0.1 pixels of the press counts as a tap on a spot, unless the press was
+		// on a spot and TouchBegin has already clicked it.
+		if(!clicked && Vector3.Distance(begin_position,position)<0.1f)
 		{
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit rcHit;

@@ -225,6 +225,17 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EachTapOnASpotMakesHerReactOnce()
+		{
+			Ar();
+			var spot = Body("HS_body", true);
+			Step();
+			string Tap() { Finger(TouchPhase.Began, Vector2.zero, spot); Finger(TouchPhase.Ended, Vector2.zero, spot); return Clip(); }
+			// Of her two reactions, a click always plays the one not playing.
+			Assert.NotEqual(Tap(), Tap());
+		}
+
+		[Fact]
 		public void TwoFingersZoomWithinTheirLimits()
 		{
 			Ar();
