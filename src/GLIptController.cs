@@ -111,7 +111,8 @@ public class GLIptController : MonoBehaviour
                 TouchGift component3 = this.m_hit.collider.GetComponent<TouchGift>();
                 if ((Object)component3 == (Object)null)
                     return;
-                if (flag2)
+                // Without a TouchSpot, the Click message above has already reached the gift.
+                if (flag2 && (Object)component1 != (Object)null)
                     component3.Click();
                 else if (flag3)
                     component3.Touch();

@@ -154,7 +154,7 @@ namespace Game.Tests
 			return v;
 		}
 
-		// A tap on the gift (GLIptController clicks it twice), then the step on which the ad ends.
+		// A tap on the gift, then the step on which the ad ends.
 		static void Tap(TouchGift gift)
 		{
 			Input.SetTouches(new Touch { phase = TouchPhase.Began });
