@@ -194,7 +194,7 @@ public class PetTouchControl : MonoBehaviour {
 		// A horizontal drag turns the pet half a degree per pixel, so a 100 px swipe to the right
 		// gives -50° of yaw from the start angle.
 		k = begin_pet_roation.y - (position.x - begin_position.x) * 0.5f;
-		Obj_pet.transform.rotation = Quaternion.Euler(Obj_pet.transform.rotation.x,k,Obj_pet.transform.rotation.z);
+		Obj_pet.transform.rotation = Quaternion.Euler(begin_pet_roation.x,k,begin_pet_roation.z);
 	}
 
 	public void ResetPOsition()
