@@ -78,10 +78,11 @@ public class AudioHotSpot : MonoBehaviour {
 		audioSource.clip = audio;
 		
 		if (audioSource.clip) {
-			// Stops the spot that was playing under the same name; the catch covers a name not yet
-			// in the map.
+			// Stops the spot that was playing under the same name, whose Update then leaves the map
+			// entry to this one; the catch covers a name not yet in the map.
 			try{
 				s_m_dict[this.name].GetComponent<AudioSource>().Stop();
+				s_m_dict[this.name].isplaying = false;
 			}catch{
 			}
 			s_m_dict[this.name] = this;
