@@ -12,8 +12,8 @@ public class DanceGirl : MonoBehaviour
     DanceControl _dancetontrol;
 
     /// <summary>
-    /// Point in the clip saved at the last miss; PlayCurrentAni resumes from there instead of the
-    /// start.
+    /// Point in the clip saved at the last miss; the next PlayCurrentAni resumes from there once
+    /// instead of the start.
     /// </summary>
     float _current_normaltime=0;
     void Awake()
@@ -81,6 +81,7 @@ public class DanceGirl : MonoBehaviour
     void PlayCurrentAni()
     {
         _dancegirl.Play(_current_ani_name, 0, _current_normaltime);
+        _current_normaltime = 0;
 
     }
     void PlayBegin()
