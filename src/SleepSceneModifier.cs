@@ -53,6 +53,7 @@ public class SleepSceneModifier : MonoBehaviour {
                     }
                 } else {
                     if (IsSleeping) {
+                        Charerater.transform.position = new Vector3(200, -5, 200);
                         ZZForOtherScene.Play();
                     } else {
                         ZZForOtherScene.Stop();
