@@ -282,9 +282,9 @@ public class GLAniController : MonoBehaviour
     public void SetMouseOpenNormalSize(float normalSize)
     {
         string clip = this._SpeakAniName;
-        this.m_currentAniClip = clip;
         if (this.GetComponent<Animation>().isPlaying)
             return;
+        this.m_currentAniClip = clip;
         this.GetComponent<Animation>().Play(clip);
     }
 
