@@ -155,14 +155,14 @@ public class TopProgress:MonoBehaviour
 	string GetTime()
 	{
 		string timestyle = string.Empty;
-		if (_dancecontrol.GetMusicLength () - _dancecontrol.GetCurrentMusicTime () > 60) 
+		if (_dancecontrol.GetMusicLength () - _dancecontrol.GetCurrentMusicTime () >= 60) 
 		{
-			// Seconds are not zero-padded, so 65 s shows as "1:5".
-			timestyle = ((int)((_dancecontrol.GetMusicLength () - _dancecontrol.GetCurrentMusicTime ()) / 60f)) + ":" + ((int)((_dancecontrol.GetMusicLength () - _dancecontrol.GetCurrentMusicTime ()) % 60f));
+			// Seconds are zero-padded, so 65 s shows as "1:05".
+			timestyle = ((int)((_dancecontrol.GetMusicLength () - _dancecontrol.GetCurrentMusicTime ()) / 60f)) + ":" + ((int)((_dancecontrol.GetMusicLength () - _dancecontrol.GetCurrentMusicTime ()) % 60f)).ToString("00");
 		} 
 		else 
 		{
-			timestyle = "0:" + (int)(_dancecontrol.GetMusicLength() - _dancecontrol.GetCurrentMusicTime()); 
+			timestyle = "0:" + ((int)(_dancecontrol.GetMusicLength() - _dancecontrol.GetCurrentMusicTime())).ToString("00"); 
 		}
 		return timestyle;
 	}
