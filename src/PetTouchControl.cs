@@ -148,11 +148,12 @@ public class PetTouchControl : MonoBehaviour {
 
 	void TouchEnd(Vector3 position)
 	{
+		bool clicked = is_move;
 		is_move = false;
 		is_roation = false;
-		// A release within 0.1 pixels of the press counts as a tap on a spot. A spot pressed and
-		// released without moving therefore gets Click twice, once here and once in TouchBegin.
-		if(Vector3.Distance(begin_position,position)<0.1f)
+		// A release within 0.1 pixels of the press counts as a tap on a spot, unless the press was
+		// on a spot and TouchBegin has already clicked it.
+		if(!clicked && Vector3.Distance(begin_position,position)<0.1f)
 		{
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit rcHit;
@@ -193,7 +194,7 @@ public class PetTouchControl : MonoBehaviour {
 		// A horizontal drag turns the pet half a degree per pixel, so a 100 px swipe to the right
 		// gives -50° of yaw from the start angle.
 		k = begin_pet_roation.y - (position.x - begin_position.x) * 0.5f;
-		Obj_pet.transform.rotation = Quaternion.Euler(Obj_pet.transform.rotation.x,k,Obj_pet.transform.rotation.z);
+		Obj_pet.transform.rotation = Quaternion.Euler(begin_pet_roation.x,k,begin_pet_roation.z);
 	}
 
 	public void ResetPOsition()

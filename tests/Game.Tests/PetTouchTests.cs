@@ -148,6 +148,22 @@ namespace Game.Tests
 			Assert.Empty(Exceptions);
 		}
 
+		[Fact]
+		public void ASpotWhoseEntryListsNoClickClipsIgnoresATap()
+		{
+			Room("LivingRoom_Scene");
+			var pet = Pet();
+			Add<GLIptController>("GLIptController");
+			TouchSpot.Init();
+			var table = (System.Collections.IDictionary)typeof(TouchSpot).GetField("s_dict", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+			table["HS_hand@LivingRoom_Scene"] = new TouchSpot.TouchSpotJSON { sc = new[] { "v_wave" } };
+			var hand = Spot("HS_hand");
+			Step();
+			Tap(hand);
+			Assert.DoesNotContain("touch_", Clip(pet) ?? "");
+			Assert.Empty(Exceptions);
+		}
+
 		[Theory]
 		[InlineData("sleep")]
 		[InlineData("move")]
@@ -233,6 +249,21 @@ namespace Game.Tests
 			Tap(head);
 			Assert.StartsWith("touch_head_0", Clip(pet));
 			Assert.Empty(Exceptions);
+		}
+
+		[Fact]
+		public void InHerSecondBedAOneClipReactionPlaysThatClip()
+		{
+			Room("BedRoom_Scene");
+			var pet = Pet();
+			int seed = 0;
+			do { Random.InitState(++seed); } while (Random.Range(0, 2) != 1);
+			Random.InitState(seed);
+			Step();
+			pet.MStartIdleContinueClick();
+			Assert.Equal("damage_25", Clip(pet));
+			pet.ToSleep();
+			Assert.Equal("liedown_01", Clip(pet));
 		}
 
 		// The want-eat / want-sleep rule shared by the touch spots, the animation browser and the walk.
