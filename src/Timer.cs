@@ -69,7 +69,7 @@ public class Timer
         {
             // With duplicate names only the first match counts; an unknown name gives 0. A timer
             // still running gives the time since its start moment.
-            if (Timers[i].Name == name) return running && i == Timers.Count - 1 ? Time.realtimeSinceStartup - Timers[i].Time : Timers[i].Time;
+            if (Timers[i].Name == name) return Elapsed(i);
         }
         return 0f;
     }
@@ -99,7 +99,16 @@ public class Timer
     {
         float time = 0f;
         // A timer still running adds the time since its start moment.
-        for (int i = 0; i < Timers.Count; i++) time += running && i == Timers.Count - 1 ? Time.realtimeSinceStartup - Timers[i].Time : Timers[i].Time;
+        for (int i = 0; i < Timers.Count; i++) time += Elapsed(i);
         return time;
+    }
+
+    /// <summary>
+    /// The seconds of timer i: its stored duration, or for the last timer while it still runs,
+    /// the time since its start moment
+    /// </summary>
+    float Elapsed(int i)
+    {
+        return running && i == Timers.Count - 1 ? Time.realtimeSinceStartup - Timers[i].Time : Timers[i].Time;
     }
 }
